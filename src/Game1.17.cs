@@ -1,0 +1,521 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+
+namespace AoS
+{
+    /// <summary>
+    /// This is the main type for your game.
+    /// </summary>
+    public partial class Game1 : Microsoft.Xna.Framework.Game
+    {
+        private void Draw_Editor_Block()
+        {
+            int TSet = GameData.Game_Texture_Set;
+
+            Draw_Grad();
+
+            Rectangle DRect = new Rectangle();
+            Rectangle DRect1 = new Rectangle();
+            int TSize = 512;
+            // Editor_Current_Block is 1-based and the tile sheet is 0-based, so one is taken off
+            // here; BlockData is indexed with the 1-based value again below.
+            int CurrentBlock = GameData.Editor_Current_Block - 1;
+            DRect1 = new Rectangle((1280 - TSize) / 2, (720 - TSize) / 2, TSize, TSize);
+            // Tile index n maps to column n & 15 and row n / 16 of a 16-wide sheet of 64px tiles;
+            // e.g. block 18 (index 17) is at column 1, row 1, source (64, 64).
+            DRect = new Rectangle((CurrentBlock & 15) * 64, CurrentBlock / 16 * 64, 64, 64);
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            spriteBatch.Draw(Textures[TSet], DRect1, DRect, Color.White);
+            spriteBatch.End();
+
+            spriteBatch.Begin(SpriteBlendMode.Additive, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            int bH = 0;
+            int bY = 0;
+            int bX = 0;
+            for (bX = 0; bX <= 63; bX++)
+            {
+                bH = MapData.BlockData[CurrentBlock + 1, bX];
+                // Each of the 64 height columns is TSize/64 = 8 pixels wide; a height of bH starts
+                // the red bar bH*8 pixels below the top of the 512px preview, so a larger value
+                // means a shorter bar.
+                DRect1 = new Rectangle((1280 - TSize) / 2 + bX * TSize / 64,
+                    (720 - TSize) / 2 + bH * TSize / 64, TSize / 64,
+                    TSize - bH * TSize / 64);
+                DRect = new Rectangle(32, 32, 2, 2);
+                spriteBatch.Draw(Textures[2], DRect1, DRect, Color.Red);
+                if (Mouse_Current.LeftButton == ButtonState.Pressed)
+                {
+                    if (Mouse_Current.X >= DRect1.X && Mouse_Current.X < DRect1.X + DRect1.Width)
+                    {
+                        // The accepted band runs 40 pixels past the bottom of the preview so a
+                        // column can be dragged down to zero height; there bH works out to 64 or a
+                        // little more.
+                        if (Mouse_Current.Y >= (720 - TSize) / 2 &&
+                            Mouse_Current.Y <= (720 - TSize) / 2 + TSize + 40)
+                        {
+                            // Screen Y is converted back to the 0..64 height scale; e.g. a click
+                            // 256 pixels below the top of the preview gives 256*64/512 = 32.
+                            bH = (Mouse_Current.Y - (720 - TSize) / 2) * 64 / TSize;
+                            // The column is taken from the mouse X, not from bX; since the X test
+                            // above keeps the mouse within this bar, the two match.
+                            bY = (Mouse_Current.X - (1280 - TSize) / 2) / (TSize / 64);
+                            MapData.BlockData[CurrentBlock + 1, bY] = bH;
+                        }
+                    }
+                }
+            }
+            spriteBatch.End();
+            // Drawn a second time at half alpha over the height bars so the tile stays visible
+            // through the additive red overlay.
+            CurrentBlock = GameData.Editor_Current_Block - 1;
+            DRect1 = new Rectangle((1280 - TSize) / 2, (720 - TSize) / 2, TSize, TSize);
+            DRect = new Rectangle((CurrentBlock & 15) * 64, CurrentBlock / 16 * 64, 64, 64);
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            spriteBatch.Draw(Textures[TSet], DRect1, DRect,
+                new Color((byte) 255, (byte) 255, (byte) 255, (byte) 128));
+            spriteBatch.End();
+
+            DRect1 = new Rectangle(0, 0, 256, 768);
+            DRect = new Rectangle(0, 0, 256, 768);
+            spriteBatch.Begin(SpriteBlendMode.Additive, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            spriteBatch.Draw(Textures[TSet], DRect1, DRect, new Color((byte) 55, (byte) 55, (byte) 255, (byte) 228));
+            spriteBatch.End();
+
+            Print_BIG(Mouse_Current.X - 6, Mouse_Current.Y - 16, "^", Color.WhiteSmoke, 0);
+            Print_BIG(Mouse_Current.X, Mouse_Current.Y + 45, GameData.Editor_Current_Block + "", Color.WhiteSmoke, 0);
+        }
+
+        private void Draw_Editor(GameTime gameTime)
+        {
+            Color UnSelected = Color.White;
+            Color Selected = Color.Red;
+            Color TColor = UnSelected;
+
+            if (GameData.EDITOR_MODE == 10) Draw_Editor_Level();
+            if (GameData.EDITOR_MODE == 20) Draw_Editor_Block();
+            if (GameData.EDITOR_MODE == 30) Draw_Editor_Group();
+
+            // Converts the mouse position to map block units (64 pixels per block) and then clamps
+            // it with Block_Limit, so the readout stays on the map when the view is scrolled past
+            // an edge.
+            int XB = (MapData.Map_X_Coord + Mouse_Current.X) / 64;
+            int YB = (MapData.Map_Y_Coord + Mouse_Current.Y) / 64;
+            XB = MapData.Block_Limit(XB);
+            YB = MapData.Block_Limit(YB);
+
+            Print_SMALL(40, 20, "Block X:" + XB, Color.HotPink, 0);
+            Print_SMALL(40, 40, "Block Y:" + YB, Color.HotPink, 0);
+
+
+            TColor = UnSelected;
+            if (GameData.Editor_XY_CurrentSelected == 0) TColor = Selected;
+            Print_SMALL(40, 60, "XY V0: " + GameData.Editor_XY_Variable[0], TColor, 0);
+
+            TColor = UnSelected;
+            if (GameData.Editor_XY_CurrentSelected == 1) TColor = Selected;
+            Print_SMALL(40, 80, "P.M & XY(V1) " + GameData.Editor_XY_Variable[1], TColor, 0);
+
+            TColor = UnSelected;
+            if (GameData.Editor_XY_CurrentSelected == 2) TColor = Selected;
+            Print_SMALL(40, 100, "XY V2: " + GameData.Editor_XY_Variable[2], TColor, 0);
+
+            TColor = UnSelected;
+            Print_SMALL(40, 120, "LEVEL " + PlayerData.Level, TColor, 0);
+            Print_SMALL(40, 140, "P.On/Off (Sw)" + GameData.Editor_Flag_SW, UnSelected, 0);
+
+            Print_SMALL(40, 170, "Baddie ID: " + GameData.Editor_Current_Baddie, UnSelected, 0);
+
+            Print_SMALL(1000, 20, "LOAD DATA  = F1+SHIFT", UnSelected, 0);
+            Print_SMALL(1000, 50, "SAVE DATA  = F2+SHIFT", UnSelected, 0);
+            Print_SMALL(1000, 80, "Fo Blocks  = F3", UnSelected, 0);
+            Print_SMALL(1000, 110, "Ba Blocks  = F4", UnSelected, 0);
+            Print_SMALL(1000, 140, "Co Blocks  = F5", UnSelected, 0);
+            Print_SMALL(1000, 170, "Pe Blocks  = F6", UnSelected, 0);
+            Print_SMALL(1000, 200, "RUN GAME   = F7", UnSelected, 0);
+            Print_SMALL(1000, 230, "LEVEL S/E  = L", UnSelected, 0);
+            Print_SMALL(1000, 260, "BLOCK EDIT = B", UnSelected, 0);
+            Print_SMALL(1000, 290, "GROUP EDIT = G", UnSelected, 0);
+            Print_SMALL(1000, 320, "START COORD= O", UnSelected, 0);
+        }
+
+        private string Return_Padded_Score()
+        {
+            int Score = this.PlayerData.Score;
+            string s = Score + "";
+
+            // Pads to eight digits; e.g. 4521 gives "0000" + "4521". A score of 10,000,000 or
+            // more, or any score that does not fit, shows as "00000000".
+            if (PlayerData.Score < 10) return "0000000" + s;
+            if (PlayerData.Score < 100) return "000000" + s;
+            if (PlayerData.Score < 1000) return "00000" + s;
+            if (PlayerData.Score < 10000) return "0000" + s;
+            if (PlayerData.Score < 100000) return "000" + s;
+            if (PlayerData.Score < 1000000) return "00" + s;
+            if (PlayerData.Score < 10000000) return "0" + s;
+            return "00000000";
+        }
+
+        private string Return_Padded_HighScore(int Score_Val)
+        {
+            string s = Score_Val + "";
+
+            if (Score_Val < 10) return "0000000" + s;
+            if (Score_Val < 100) return "000000" + s;
+            if (Score_Val < 1000) return "00000" + s;
+            if (Score_Val < 10000) return "0000" + s;
+            if (Score_Val < 100000) return "000" + s;
+            if (Score_Val < 1000000) return "00" + s;
+            if (Score_Val < 10000000) return "0" + s;
+            return "00000000";
+        }
+
+        private void Draw_HUD_BOSS_NRG()
+        {
+            // The boss bar appears only on levels that are a multiple of 4, level 0 included.
+            if (PlayerData.Level%4 != 0) return;
+            Rectangle SrcRect=new Rectangle();
+            Rectangle Dest=new Rectangle();
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            Color TColor = new Color((byte) 0, (byte) 0, (byte) 0, (byte) 180);
+            // The "Boss Damage" cue variable is scaled to a 0..400 pixel bar and then inverted, so
+            // 0 damage leaves 399 pixels of red and full damage leaves none. The clamp to a
+            // minimum of 1 stops the bar from reaching the full 400.
+            int Val = (int) (Music_Track.GetVariable("Boss Damage") * 400);
+
+            if (Val < 1) {Val = 1;}
+            if (Val > 400) {Val = 400;}
+            Val = 400 - Val;
+
+            SrcRect = new Rectangle(0,100, 10, 100);
+            Dest = new Rectangle(1098, 118, 26, 402);
+            spriteBatch.Draw(Textures[15], Dest, SrcRect, TColor);
+
+            // The red part grows upward from the fixed bottom at Y 520, inside the 402-pixel dark
+            // frame drawn just before it.
+            Dest = new Rectangle(1100, 520 - Val, 24, Val);
+            spriteBatch.Draw(Textures[15], Dest, SrcRect, Color.Red);
+
+            spriteBatch.End();
+        }
+
+        private void Draw_HUD_New()
+        {
+            Color TColor = new Color((byte) 0, (byte) 0, (byte) 150, (byte) 230);
+
+            Rectangle SrcRect = new Rectangle();
+            Rectangle DRect = new Rectangle();
+            int Amt;
+
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+
+            TColor = new Color((byte) 55, (byte) 0, (byte) 0, (byte) 180);
+            SrcRect = new Rectangle(0, 0, 64, 64);
+            DRect = new Rectangle(98, 528, 68, 68);
+            spriteBatch.Draw(Textures[1], DRect, SrcRect, TColor);
+            // The energy icon is cropped from the top; e.g. Lives_NRG 75 gives Amt 16, so the
+            // lower 48 rows are drawn, shifted down by 16. Lives_NRG must be 0..100 for the crop
+            // to stay inside the tile, and the division is integer division only if Lives_NRG is
+            // an integer type.
+            Amt = (int) (64 - (PlayerData.Lives_NRG/100)*64);
+            SrcRect = new Rectangle(0, Amt, 64, 64 - Amt);
+            DRect = new Rectangle(100, 530 + Amt, 64, 64 - Amt);
+            spriteBatch.Draw(Textures[1], DRect, SrcRect, Color.White);
+
+
+            int Pos = 0;
+            // Weapon 15 uses the fuel icon at the fourth tile of the row (x 192) in place of the
+            // first.
+            if (PlayerData.Weapon_Current == 15) Pos = 64*3;
+            SrcRect = new Rectangle(Pos, 64, 64, 64);
+            DRect = new Rectangle(98, 598, 68, 68);
+            spriteBatch.Draw(Textures[2], DRect, SrcRect, TColor);
+            Amt = (int) (64 - (PlayerData.Amount_Fuel/100)*64);
+            SrcRect = new Rectangle(Pos, 64 + Amt, 64, 64 - Amt);
+            DRect = new Rectangle(100, 600 + Amt, 64, 64 - Amt);
+            spriteBatch.Draw(Textures[2], DRect, SrcRect, Color.White);
+
+            TColor = new Color((byte) 55, (byte) 55, (byte) 55, (byte) 180);
+            SrcRect = new Rectangle(64, 64, 64, 64);
+            DRect = new Rectangle(198, 530, 64, 64);
+            spriteBatch.Draw(Textures[2], DRect, SrcRect, Color.White);
+            SrcRect = new Rectangle(128, 64, 64, 64);
+            DRect = new Rectangle(198, 600, 64, 64);
+            spriteBatch.Draw(Textures[2], DRect, SrcRect, Color.White);
+            // The icon advances one frame every 5 ticks and loops through 4 frames.
+            SrcRect = new Rectangle(((GLOBAL_COUNTER1/5) & 3)*64, 0, 64, 64);
+            DRect = new Rectangle(800, 590, 60, 60);
+            spriteBatch.Draw(Textures[2], DRect, SrcRect, Color.White);
+
+            int i;
+            for (i = 0; i < 5; i++)
+            {
+                // All five gem icons share one 12-frame animation at one frame every 3 ticks; gem
+                // i is on sheet row 3 + i.
+                SrcRect = new Rectangle(((GLOBAL_COUNTER1/3) % 12)*64, (3 + i)*64, 64, 64);
+                DRect = new Rectangle(900 + i*64, 590, 48, 48);
+                spriteBatch.Draw(Textures[2], DRect, SrcRect, Color.White);
+            }
+            spriteBatch.End();
+
+            Print_BIG_Shadow1(158, 555, "x" + PlayerData.Lives, Color.Red, Color.Black, 0);
+            Print_BIG_Shadow1(158, 615, "x" + (int) PlayerData.Amount_Fuel, Color.Red, Color.Black, 0);
+            Print_BIG_Shadow1(246, 555, "x" + PlayerData.Amount_TNT, Color.Red, Color.Black, 0);
+            Print_BIG_Shadow1(246, 615, "x" + PlayerData.Amount_Grenades, Color.Red, Color.Black, 0);
+        }
+
+        private void Draw_HUD()
+        {
+            // The count is drawn in black offset by 2 pixels and then in colour over it, giving a
+            // drop shadow.
+            Print_SMALL(797, 642, "x" + (MapData.Counter_Coins_Totals - MapData.Counter_Coins_Collected), Color.Black,
+                0);
+            Print_SMALL(795, 640, "x" + (MapData.Counter_Coins_Totals - MapData.Counter_Coins_Collected),
+                Color.GreenYellow, 0);
+            int i;
+            for (i = 0; i < 5; i++)
+            {
+                Print_SMALL(907 + i*64 + 1, 641, "x" + (MapData.Counter_Gems_Totals[i] - MapData.Counter_Gems_Collected[i]), Color.Black, 0);
+                Print_SMALL(907 + i*64, 640, "x" + (MapData.Counter_Gems_Totals[i] - MapData.Counter_Gems_Collected[i]),
+                    Color.GreenYellow, 0);
+            }
+
+            Rectangle SrcRect = new Rectangle();
+            Rectangle DRect = new Rectangle();
+            Draw_HUD_New();
+            Draw_HUD_BOSS_NRG();
+
+            Color TColor = Color.GreenYellow;
+            Print_VERYBIG_Shadow1(512 + 4, 590, Return_Padded_Score(), TColor, Color.Black, 0);
+        }
+
+        private void Draw_Blocks()
+        {
+            int Block_Scale = 64;
+            int DestX;
+            int DestY;
+            int XOffset;
+            int YOffset;
+            int SrcX = 0;
+            int SrcY = 0;
+            int AdjustedXB;
+            int AdjustedYB;
+            long BlockData1;
+            int Block1;
+            int Block2;
+            int Block3;
+            int Block4;
+            Vector2 Dif = new Vector2(0, 0);
+            int Time = 0;
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            for (int YB = 0; YB <= 12; YB++)
+            {
+                for (int XB = 0; XB <= 20; XB++)
+                {
+                    // Covers 21 x 13 blocks: one more than a 1280x720 screen holds in each
+                    // direction, so a part-scrolled edge block is still drawn.
+                    AdjustedXB = MapData.Map_X_Coord/64 + XB;
+                    AdjustedYB = MapData.Map_Y_Coord/64 + YB;
+                    if (AdjustedXB < 0) AdjustedXB = 0;
+                    if (AdjustedYB < 0) AdjustedYB = 0;
+                    // Indices are clamped into the 200x200 map, so edge blocks repeat when the
+                    // view is past a border.
+                    if (AdjustedXB >= 200) AdjustedXB = 199;
+                    if (AdjustedYB >= 200) AdjustedYB = 199;
+                    BlockData1 = MapData.Item[AdjustedXB, AdjustedYB];
+                    // Each map cell packs four byte-sized layers: bits 0-7 foreground, 8-15,
+                    // 16-23, and 24-31, the last being an actor type.
+                    Block1 = (int) (BlockData1 & 255L);
+                    Block2 = (int) (BlockData1 & 65280L) >> 8;
+                    Block3 = (int) (BlockData1 & 16711680L) >> 16;
+                    Block4 = (int) (BlockData1 & 4278190080L) >> 24;
+                    // Any actor type in the visible area is handed to PeepsData on every frame
+                    // this runs. Whether this adds duplicates is decided inside PeepsData.Add.
+                    if (Block4 != 0)
+                    {
+                        int XB1 = (AdjustedXB)*64;
+                        int YB1 = (AdjustedYB)*64;
+                        Time = 0;
+                        Dif = new Vector2(2, 0);
+                        Dif = Dif;
+                        // Type 1 moves at 0.75 along X; other types default to 2.
+                        if (Block4 == 1) Dif = new Vector2(.75f, 0);
+                        YOffset = 64;
+                        XOffset = 32;
+                        // Types 30..49 take their direction from the per-block vector, and travel
+                        // time is its length times 64; e.g. a vector of (0, 1.5) gives Time 96 and
+                        // direction (0, 1).
+                        if (Block4 >= 30 && Block4 <= 49)
+                        {
+                            Dif = MapData.GetBlock_SxSy(new Vector2(XB1, YB1));
+                            Time = (int) (Dif.Length()*64);
+                            Dif = Vector2.Normalize(Dif);
+                            if (Time < 0) Time *= -1;
+                        }
+                        PeepsData.Add(Block4,
+                            new Vector2(XB1 + XOffset, YB1 + YOffset), Dif, XB1/64, YB1/64, Time);
+                    }
+                    // Sub-block scroll remainder; 63 as a mask keeps 0..63 for the 64-pixel blocks
+                    // and is also correct for negative coordinates in two's complement.
+                    int XC = MapData.Map_X_Coord & 63;
+                    int YC = MapData.Map_Y_Coord & 63;
+                    DestX = XB*Block_Scale - XC;
+                    DestY = YB*Block_Scale - YC;
+                    Draw_A_Block(DestX, DestY, AdjustedXB, AdjustedYB, Block1, Block2, Block3);
+                }
+            }
+            spriteBatch.End();
+        }
+
+        private void Draw_Small_Blocks()
+        {
+            // Each step of Editor_Flag_SW adds 2 pixels to the overview cell size, clamped to
+            // 5..32; e.g. 4 gives 11.
+            int Scale = 3 + GameData.Editor_Flag_SW*2;
+
+            if (Scale < 5) Scale = 5;
+            if (Scale > 32) Scale = 32;
+
+            int XC;
+            int YC;
+            int AdjXB = 0;
+            int AdjYB = 0;
+            long BlockData;
+            int Fo;
+            int F;
+            int Ba;
+            int Co;
+
+            int YC1;
+            int XC1;
+
+            XC = MapData.Map_X_Coord & 63;
+            YC = MapData.Map_Y_Coord & 63;
+
+            Vector2 Dif = new Vector2(0, 0);
+
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            for (YC1 = 0; YC1 <= 199; YC1++)
+            {
+                for (XC1 = 0; XC1 <= 199; XC1++)
+                {
+                    AdjXB = XC1;
+                    AdjYB = YC1;
+                    if (AdjXB < 0) AdjXB = 0;
+                    if (AdjYB < 0) AdjYB = 0;
+                    if (AdjXB >= 200) AdjXB = 199;
+                    if (AdjYB >= 200) AdjYB = 199;
+                    BlockData = MapData.Item[AdjXB, AdjYB];
+                    Fo = (int) (BlockData & 255L);
+                    F = (int) (BlockData & 65280L) >> 8;
+                    Ba = (int) (BlockData & 16711680L) >> 16;
+                    Co = (int) (BlockData & 4278190080L) >> 24;
+
+                    XC = MapData.Map_X_Coord & 63;
+                    YC = MapData.Map_Y_Coord & 63;
+                    int Size = Scale;
+                    int SX, SY;
+                    SX = XC1*Scale - XC;
+                    SY = YC1*Scale - YC;
+                    Draw_A_SmallBlock(SX, SY, AdjXB, AdjYB, Fo, Size);
+                }
+            }
+            spriteBatch.End();
+        }
+
+        private void Draw_A_SmallBlock(int ScrX, int ScrY, int Actual_XB, int Actual_YB, int Fo, int Size)
+        {
+            int TSet = GameData.Game_Texture_Set;
+            Rectangle SrcRect = new Rectangle();
+            {
+                Rectangle DRect = new Rectangle();
+                int Offset = 0;
+                // Tile 33 is a switchable block; it is hidden where the block switch value is not
+                // positive.
+                if (Fo == 33)
+                {
+                    if (MapData.GetBlock_Sw(new Vector2(Actual_XB*64, Actual_YB*64)) > 0)
+                    {
+                        Fo = 33;
+                    }
+                    else
+                    {
+                        Fo = 0;
+                        return;
+                    }
+                }
+                Fo -= 1;
+                // After the shift to 0-based, index 0 (original tile 1) and empty cells (original
+                // 0, now -1) are skipped in the overview.
+                if (Fo > 0)
+                {
+                    SrcRect = new Rectangle((Fo & 15)*64, Fo/16*64, 64, 64 - Offset);
+                    DRect = new Rectangle(ScrX, ScrY + Offset, Size, Size - Offset);
+                    spriteBatch.Draw(Textures[TSet], DRect, SrcRect, Color.White);
+                }
+            }
+        }
+
+        private void Draw_Portal(int ScrX, int ScrY, int Actual_XB, int Actual_YB, int Fo)
+        {
+            // The centre is placed one block plus (6, 4) pixels past the block's top-left corner.
+            Vector2 CenterV = new Vector2(Actual_XB, Actual_YB)*64 + new Vector2(64 + 6, 64 + 4);
+            Vector2 RadiusV = new Vector2();
+            Vector2 DirectionV = new Vector2();
+            int Dir = 0;
+            for (int AngleDegrees = 0; AngleDegrees < 360; AngleDegrees += 5)
+            {
+                // Particles are emitted along a spiral that turns 3 degrees per tick; the radius
+                // grows with the angle, up to 35 pixels.
+                Dir = AngleDegrees - GLOBAL_COUNTER1*3;
+                RadiusV.X = (float) Math.Sin(MathHelper.ToRadians(Dir));
+                RadiusV.Y = (float) Math.Cos(MathHelper.ToRadians(Dir));
+                RadiusV = RadiusV*(AngleDegrees/10);
+                // Each particle's velocity points back toward the centre.
+                DirectionV = Vector2.Normalize(RadiusV)*-1;
+                Particle.Add(50, 5, CenterV + RadiusV, new Vector2(0, 2.5f), DirectionV*55, 1.0f, 0, 3);
+            }
+        }
+
+        private void Draw_A_Block_Fo(int ScrX, int ScrY, int Actual_XB, int Actual_YB, int Fo)
+        {
+            int TSet = GameData.Game_Texture_Set;
+            Rectangle SrcRect = new Rectangle();
+            Rectangle DRect = new Rectangle();
+            int Size = 64;
+            int Offset = 0;
+            if (Fo == 89)
+            {
+                Draw_Portal(ScrX, ScrY, Actual_XB, Actual_YB, Fo);
+            }
+            if (Fo == 33)
+            {
+                if (MapData.GetBlock_Sw(new Vector2(Actual_XB*64, Actual_YB*64)) > 0)
+                {
+                    Fo = 33;
+                }
+                else
+                {
+                    Fo = 0;
+                    return;
+                }
+            }
+            if (Fo == 65)
+            {
+                // The spike cycle has 32 steps at two ticks per step. Offset drops the top of the
+                // tile, and the sound plays once per cycle at step 30.
+                Offset = (GLOBAL_COUNTER1/2) & 31;
+                if (Offset == 30) Play_Environment_Sound(new Vector2(Actual_XB*64, Actual_YB*64), "Spike Thrust");
+            }
+            // Unlike the overview, no index check is made here, so tile 0 gives -1; its source
+            // rectangle then comes out at x 960 and y 0, because -1 / 16 is 0 in integer division.
+            Fo -= 1;
+            SrcRect = new Rectangle((Fo & 15)*64, Fo/16*64, 64, 64 - Offset);
+            DRect = new Rectangle(ScrX, ScrY + Offset, Size, Size - Offset);
+            spriteBatch.Draw(Textures[TSet], DRect, SrcRect, Color.White);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace AoS
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    internal class LevelClass
+    {
+        public LevelClass()
+        {
+        }
+    }
+}
