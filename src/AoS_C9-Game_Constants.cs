@@ -74,6 +74,11 @@ namespace AoS
 
     }
 
+    /// <summary>
+    /// None is no weather: Init_Weather knows only the types 0, 1 and 2.
+    /// </summary>
+    enum ENUM_Weather_Types { None = -1 }
+
     class GD  // All my GLOBAL Data variables
     {
         /// <summary>

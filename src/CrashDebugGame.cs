@@ -36,7 +36,7 @@ namespace AoS
         {
             // Loads the same small font Game1 uses, so a crash caused by missing content may throw
             // again here.
-            font = Content.Load<SpriteFont>("..\\Content\\Fonts\\smallText1");
+            font = Content.Load<SpriteFont>("..\\Content\\Fonts\\SmallText1");
             spriteBatch = new SpriteBatch(GraphicsDevice);
         }
 

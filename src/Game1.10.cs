@@ -41,7 +41,7 @@ namespace AoS
                 SoundBank_Menu.PlayCue("Menu Exit");
                 //
                 GameData.Menu_Option = 1;
-                GameData.GameState_Current = (int)ENUM_Screen.New_PLAYERDATA;
+                GameData.GameState_Current = GC.GAMESTATE_MENU;
                 // The weather count and weather type are cleared together, so no snow is left on
                 // the next screen.
                 this.Weather.TotalActive = 0; //turn off the snow effect

@@ -21,7 +21,7 @@ namespace AoS
 
 
         /// <summary>
-        /// Leaves the controls screen opened from pause by going to New_Game.
+        /// Leaves the controls screen opened from pause by going back to the pause menu.
         /// </summary>
         private void Update_Controls_Keys_Paused()
         {
@@ -43,8 +43,8 @@ namespace AoS
                 SoundBank_Menu.PlayCue("Menu Exit");
                 //
                 GameData.Menu_Option = 1;
-                // Uses New_Game as the target state rather than returning to the pause menu.
-                GameData.GameState_Current = (int)ENUM_Screen.New_Game;
+                // Goes back to the pause menu the controls screen was opened from.
+                GameData.GameState_Current = GC.GAMESTATE_PAUSED;
                 this.Weather.TotalActive = 0; //turn off the snow effect
             }
         }

@@ -41,7 +41,7 @@ namespace AoS
             {
                 // set thte Pause=OFF and Game State-RUNNING
                 Reset_WAIT_Input();
-                GameData.GameState_Current = (int)ENUM_Screen.Running;
+                GameData.GameState_Current = GC.GAMESTATE_PLAYING;
             }
 
             // Up Input
@@ -96,7 +96,7 @@ namespace AoS
                         GameData.Menu_Option = 1;
                         //keep the music playing
                         Reset_WAIT_Input();
-                        GameData.GameState_Current = (int)ENUM_Screen.Running;
+                        GameData.GameState_Current = GC.GAMESTATE_PLAYING;
                         SoundBank_Menu.PlayCue("Menu Select");
                         break;
                     case 2: //toggle Music OFF-ON
@@ -118,14 +118,14 @@ namespace AoS
                     case 3: //Controls
                         Reset_WAIT_Input();
                         SoundBank_Menu.PlayCue("Menu Select");
-                        // Leaving this screen goes to New_Game, as set in
+                        // Leaving this screen goes back to the pause menu, as set in
                         // Update_Controls_Keys_Paused.
-                        GameData.GameState_Current = (int)ENUM_Screen.Menu_Controls_Paused;
+                        GameData.GameState_Current = GC.GAMESTATE_PAUSED_CONTROLS;
                         break;
                     case 4: //Quit
                         Reset_WAIT_Input();
                         // Unlike the other options, quit plays no select cue.
-                        this.GameData.GameState_Current = (int)ENUM_Screen.Menu_QUIT_ExitGame;
+                        this.GameData.GameState_Current = GC.GAMESTATE_PAUSED_QUITGAME_YN;
                         break;
                     default:
                         //do nothing...

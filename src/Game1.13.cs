@@ -39,11 +39,11 @@ namespace AoS
                 // for the scorecard.
                 if (PlayerData.Lives > 0)
                 {
-                    GameData.GameState_Current = (int)ENUM_Screen.Lost_A_Life;
+                    GameData.GameState_Current = GC.GAMESTATE_LOSTLIFE;
                 }
                 else
                 {
-                    GameData.GameState_Current = (int)ENUM_Screen.Game_Over; //&keep player DATA coord, etc. for scorecard count up
+                    GameData.GameState_Current = GC.GAMESTATE_ENDGAME; //&keep player DATA coord, etc. for scorecard count up
                     SoundBank_Music.PlayCue("Game Over");
                 }
             }

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 
 namespace AoS
@@ -25,7 +24,7 @@ namespace AoS
             // not read.
             if (Guide.IsVisible == true)
             {
-                GameData.GameState_Current = GD.Game_State.Game_Pause_Sell;
+                GameData.GameState_Current = GC.GAMESTATE_PAUSED;
                 return;
             }
 
@@ -66,7 +65,7 @@ namespace AoS
             //Start the built in editor mode...
             if (Keys_Current.IsKeyDown(Keys.F8) == true)
             {
-                GameData.GameState_Current = GD.Game_State.Game_Editor_In_Play_MODE;
+                GameData.GameState_Current = GC.GAMESTATE_PLAYING;
 
                 GameData.EDITOR_MODE = 10;
 
@@ -78,7 +77,7 @@ namespace AoS
             //Enter the paused state...
             if (Keys_Current.IsKeyDown(Keys.P) & Keys_Previous.IsKeyUp(Keys.P) | PlayerData.GamePad_Previous.Buttons.Start == ButtonState.Released & PlayerData.GamePad_Current.Buttons.Start == ButtonState.Pressed | PlayerData.GamePad_Current.Buttons.BigButton == ButtonState.Pressed)
             {
-                GameData.GameState_Current = GD.Game_State.Game_Pause_Sell;
+                GameData.GameState_Current = GC.GAMESTATE_PAUSED;
                 Reset_WAIT_Input();
             }
 
@@ -709,7 +708,7 @@ namespace AoS
             //Handle the EA entrance...
             if (block_id_water == 89 || block_id_Below == 89 || Extra == 89)
             {
-                GameData.GameState_Current = GD.Game_State.Game_Level_Complete_EA;
+                GameData.GameState_Current = GC.GAMESTATE_STATSCREEEN;
 
                 Reset_WAIT_Input();
 

@@ -517,5 +517,15 @@ namespace AoS
             DRect = new Rectangle(ScrX, ScrY + Offset, Size, Size - Offset);
             spriteBatch.Draw(Textures[TSet], DRect, SrcRect, Color.White);
         }
+    
+        private void Print_SMALL(int x, int y, string text, Color c, int align) { throw new NotImplementedException("issue 3"); }
+        private void Print_BIG(int x, int y, string text, Color c, int align) { throw new NotImplementedException("issue 3"); }
+        private void Print_BIG_Shadow1(int x, int y, string text, Color c, Color shadow, int align) { throw new NotImplementedException("issue 3"); }
+        private void Print_VERYBIG_Shadow1(int x, int y, string text, Color c, Color shadow, int align) { throw new NotImplementedException("issue 3"); }
+        private void Print_VERYBIG_Shadow2(int x, int y, string text, Color c, Color shadow, int align) { throw new NotImplementedException("issue 3"); }
+        private void Draw_A_Block(int ScrX, int ScrY, int XB, int YB, int Fo, int Ba, int Co) { throw new NotImplementedException("issue 3"); }
+        private void Draw_GameStateCheck() { throw new NotImplementedException("issue 3"); }
+        private void MyBloomINIT() { }
+        private void DrawBloom() { throw new NotImplementedException("issue 3"); }
     }
 }

@@ -44,6 +44,28 @@ namespace AoS
         /// </summary>
         private Cue[] Free_Sound_Cues = null;
         private StorageDevice StorageDevice_AOS = null;
+        private GraphicsDeviceManager graphics;
+        private SpriteBatch spriteBatch;
+        private Texture2D[] Textures;
+        private SpriteFont TextFont_1;
+        private SpriteFont TextFont_2;
+        private SpriteFont TextFont_3;
+        private MapData MapData;
+        private Player PlayerData;
+        private Peeps PeepsData;
+        private Sprites Characters;
+        private Sprites Particle;
+        private Sprites Weather;
+        private MessageBox MessageMode;
+        private HighScoresTable HighScoreChart;
+        private Sounds Sound;
+        private AudioEngine Audio_engine;
+        private WaveBank WaveBank_Ambience, WaveBank_Environment, WaveBank_Items, WaveBank_Menu, WaveBank_Music, WaveBank_Player, WaveBank_Weapons, WaveBank_Enemies;
+        private SoundBank SoundBank_Ambience, SoundBank_Environment, SoundBank_Items, SoundBank_Menu, SoundBank_Music, SoundBank_Player, SoundBank_Weapons, SoundBank_Enemies;
+        private KeyboardState Keys_Previous = default(KeyboardState);
+        private MouseState Mouse_Previous = default(MouseState);
+        private object stateobj = null;
+        private GameTime GLOBAL_GAMETIME = null;
 
         /// <summary>
         /// Sets a 1280x720 full-screen back buffer and adds the gamer services component, which the
@@ -86,13 +108,12 @@ namespace AoS
             // The audio engine has to exist before any wave or sound bank is created on it, and
             // banks must exist before cues are fetched.
             this.Audio_engine = new AudioEngine("Content\\Audio\\AoS.xgs");
-            // Ambience and Music use the streaming overload, offset 0 and packet size 4, so they
-            // are read from disk rather than held in memory like the other banks.
-            this.WaveBank_Ambience = new WaveBank(this.Audio_engine, "Content\\Audio\\Ambience.xwb", 0, 4);
+            // Every bank is held in memory: MonoGame cannot play from a streaming wave bank.
+            this.WaveBank_Ambience = new WaveBank(this.Audio_engine, "Content\\Audio\\Ambience.xwb");
             this.WaveBank_Environment = new WaveBank(this.Audio_engine, "Content\\Audio\\Environment.xwb");
             this.WaveBank_Items = new WaveBank(this.Audio_engine, "Content\\Audio\\Items.xwb");
             this.WaveBank_Menu = new WaveBank(this.Audio_engine, "Content\\Audio\\Menu.xwb");
-            this.WaveBank_Music = new WaveBank(this.Audio_engine, "Content\\Audio\\Music.xwb", 0, 4);
+            this.WaveBank_Music = new WaveBank(this.Audio_engine, "Content\\Audio\\Music.xwb");
             this.WaveBank_Player = new WaveBank(this.Audio_engine, "Content\\Audio\\Player.xwb");
             this.WaveBank_Weapons = new WaveBank(this.Audio_engine, "Content\\Audio\\Weapons.xwb");
             this.WaveBank_Enemies = new WaveBank(this.Audio_engine, "Content\\Audio\\Enemies.xwb");

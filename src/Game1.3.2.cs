@@ -85,12 +85,12 @@ namespace AoS
                         // Both cases set the input delay and put the cursor back to 1 before the
                         // state changes.
                         Reset_WAIT_Input();
-                        GameData.GameState_Current = (int)ENUM_Screen.New_PLAYERDATA;
+                        GameData.GameState_Current = GC.GAMESTATE_MENU;
                         SoundBank_Menu.PlayCue("Menu Select");
                         break;
                     case 2: //exit
                         Reset_WAIT_Input();
-                        // 999 is a raw state number, not an ENUM_Screen member.
+                        // 999 is GC.GAMESTATE_QUITTODESKTOP, written as a raw state number.
                         GameData.GameState_Current = 999;
                         SoundBank_Menu.PlayCue("Menu Select");
                         break;

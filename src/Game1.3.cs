@@ -429,27 +429,27 @@ namespace AoS
 
                 // Menu-style states wait for Update_WAIT_Input to allow input, so a press carried
                 // over from the previous screen is not acted on.
-                case 10: if (Update_WAIT_Input() == false) return; Update_MENU(); break;
-                case 20: if (Update_WAIT_Input() == false) return; Update_MENU_STARTGAME(); break;
-                case 26: if (Update_WAIT_Input() == false) return; Update_MENU_QUITGAME_YN(); break;
-                case 27: if (Update_WAIT_Input() == false) return; Update_PAUSED_QUITGAME_YN(); break;
+                case 10: if (Update_WAIT_Input() == true) return; Update_MENU(); break;
+                case 20: if (Update_WAIT_Input() == true) return; Update_MENU_STARTGAME(); break;
+                case 26: if (Update_WAIT_Input() == true) return; Update_MENU_QUITGAME_YN(); break;
+                case 27: if (Update_WAIT_Input() == true) return; Update_PAUSED_QUITGAME_YN(); break;
 
                 case 49: Update_INIT_LEVEL(); break;
                 case 52: Update_PLAYING(); break;
                 case 54: Update_PAUSED(); break;
 
-                case 56: if (Update_WAIT_Input() == false) return; Update_NEXTLEVEL(); break;
-                case 57: if (Update_WAIT_Input() == false) return; Update_STATSCREEN(); break;
-                case 58: if (Update_WAIT_Input() == false) return; Update_LOSTLIFE(); break;
-                case 59: if (Update_WAIT_Input() == false) return; Update_ENDGAME(); break;
-                case 60: if (Update_WAIT_Input() == false) return; Update_GAMECOMPLETE(); break;
+                case 56: if (Update_WAIT_Input() == true) return; Update_NEXTLEVEL(); break;
+                case 57: if (Update_WAIT_Input() == true) return; Update_STATSCREEN(); break;
+                case 58: if (Update_WAIT_Input() == true) return; Update_LOSTLIFE(); break;
+                case 59: if (Update_WAIT_Input() == true) return; Update_ENDGAME(); break;
+                case 60: if (Update_WAIT_Input() == true) return; Update_GAMECOMPLETE(); break;
 
                 case 100: Update_EDITORMODE(); break;
 
-                case 12: if (Update_WAIT_Input() == false) return; Update_CONTROLS(); break;
-                case 13: if (Update_WAIT_Input() == false) return; Update_CONTROLS_Paused(); break;
-                case 14: if (Update_WAIT_Input() == false) return; Update_CREDITS(); break;
-                case 30: if (Update_WAIT_Input() == false) return; Update_HIGHSCORE(); break;
+                case 12: if (Update_WAIT_Input() == true) return; Update_CONTROLS(); break;
+                case 13: if (Update_WAIT_Input() == true) return; Update_CONTROLS_Paused(); break;
+                case 14: if (Update_WAIT_Input() == true) return; Update_CREDITS(); break;
+                case 30: if (Update_WAIT_Input() == true) return; Update_HIGHSCORE(); break;
                 case 999: Update_QUITTODESKTOP(); break;
             }
         }

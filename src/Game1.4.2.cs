@@ -83,7 +83,7 @@ namespace AoS
                 {
                     case 1: //YES Option
                         Reset_WAIT_Input();
-                        GameData.GameState_Current = (int)ENUM_Screen.New_Game;
+                        GameData.GameState_Current = GC.GAMESTATE_PAUSED;
                         SoundBank_Menu.PlayCue("Menu Select");
                         break;
                     case 2: //NO exit
@@ -91,13 +91,13 @@ namespace AoS
                         // this session are kept.
                         DoSaveHighscores(StorageDevice_AOS); //save the highscores
                         Reset_WAIT_Input();
-                        GameData.GameState_Current = (int)ENUM_Screen.Main_Menu;
+                        GameData.GameState_Current = GC.GAMESTATE_MENU;
                         SoundBank_Menu.PlayCue("Menu Select");
                         // The weather is cleared along with its type, so the snow does not carry
                         // over into the menu.
                         this.Weather.TotalActive = 0; //turn off the snow effect
                         this.GameData.Game_Weather_Type = (int)ENUM_Weather_Types.None;
-                        // Called after the state has changed to Main_Menu.
+                        // Called after the state has changed to the main menu.
                         Set_Music_ToMenu(); //reset the music state and start if turned on
                         break;
                     default:

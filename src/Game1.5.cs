@@ -43,8 +43,8 @@ namespace AoS
                 GameData.WaitBeforeNextScreen = 180;
                 //
                 Reset_WAIT_Input();
-                // Progress is saved after the state is set to Level_Intro.
-                GameData.GameState_Current = (int)ENUM_Screen.Level_Intro;
+                // Progress is saved after the state is set to the level intro.
+                GameData.GameState_Current = GC.GAMESTATE_INIT_LEVEL;
                 //
                 //save the progress
                 DoSaveGame(StorageDevice_AOS);

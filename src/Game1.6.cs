@@ -46,11 +46,11 @@ namespace AoS
                     GameData.WaitBeforeNextScreen = 180;
                     //
                     Reset_WAIT_Input();
-                    GameData.GameState_Current = (int)ENUM_Screen.Next_Level;
+                    GameData.GameState_Current = GC.GAMESTATE_NEXTLEVEL;
                     // Levels above 16 go to the game-complete screen instead of the next level.
                     if (PlayerData.Level > 16)
                     {
-                        GameData.GameState_Current = (int)ENUM_Screen.Game_Complete;        //ending 1
+                        GameData.GameState_Current = GC.GAMESTATE_GAMECOMPLETE;        //ending 1
                     }
                 }
                 else

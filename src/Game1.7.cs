@@ -36,7 +36,7 @@ namespace AoS
                 )
             {
                 Reset_WAIT_Input();
-                GameData.GameState_Current = (int)ENUM_Screen.Running;
+                GameData.GameState_Current = GC.GAMESTATE_PLAYING;
                 // The player's coordinates are set back to the restore point.
                 PlayerData.Coords = PlayerData.Coords_RESTORE_POINT;
                 // Clears any jump that was in progress when the life was lost, so play restarts

@@ -36,7 +36,7 @@ namespace AoS
             {
                 // The input delay is set before leaving, then the score table is written.
                 Reset_WAIT_Input();
-                GameData.GameState_Current = (int)ENUM_Screen.Main_Menu;
+                GameData.GameState_Current = GC.GAMESTATE_MENU;
                 //save the highscores
                 DoSaveHighscores(StorageDevice_AOS);
             }

@@ -38,7 +38,7 @@ namespace AoS
             {
                 // The input delay stops the same press from acting on the main menu.
                 Reset_WAIT_Input();
-                GameData.GameState_Current = (int)ENUM_Screen.Main_Menu;
+                GameData.GameState_Current = GC.GAMESTATE_MENU;
                 //save the highscores
                 DoSaveHighscores(StorageDevice_AOS);
             }

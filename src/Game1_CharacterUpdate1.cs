@@ -757,5 +757,10 @@ namespace AoS
                 Particle.Add(7, 0, PeepsData.Data[c].Coords, new Vector2(0, 0), new Vector2(0, -6), 0, 0, 10);
             }
         }
+    
+        private void Update_Character_MovingBlock1(int c) { throw new NotImplementedException("moving block: issue 4"); }
+        private void Update_Character_FallingBlock1(int c) { throw new NotImplementedException("falling block: issue 4"); }
+        private void Update_Character_Skull_LeftandRight(int c, bool b) { throw new NotImplementedException("skull: issue 4"); }
+        private void Update_Character_BOSS_ICE(int c) { throw new NotImplementedException("ice boss: issue 4"); }
     }
 }

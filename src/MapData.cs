@@ -119,7 +119,7 @@ namespace AoS
             BinaryReader _BinaryReader;
             try
             {
-                Map = "Content\\LevelData\\" + LevelName + ".map";
+                Map = Path.Combine("Content", "LevelData", LevelName + ".map");
                 _FileStream = File.Open(Map, FileMode.Open, FileAccess.Read);
                 using (_BinaryReader = new BinaryReader(_FileStream))
                 {
@@ -154,7 +154,7 @@ namespace AoS
             BinaryReader _BinaryReader;
             try
             {
-                Map = "Content\\LevelData\\" + LevelName + ".map";
+                Map = Path.Combine("Content", "LevelData", LevelName + ".map");
                 _FileStream = File.Open(Map, FileMode.Open, FileAccess.Read);
                 using (_BinaryReader = new BinaryReader(_FileStream))
                 {
@@ -187,7 +187,7 @@ namespace AoS
             BinaryWriter _BinaryWriter;
             try
             {
-                Map = "Content\\LevelData\\" + LevelName + ".map";
+                Map = Path.Combine("Content", "LevelData", LevelName + ".map");
                 // FileMode.Create truncates an existing file of the same name.
                 _FileStream = new FileStream(Map, FileMode.Create);
                 using (_BinaryWriter = new BinaryWriter(_FileStream))
@@ -219,7 +219,7 @@ namespace AoS
             BinaryWriter _BinaryWriter;
             try
             {
-                Map = "Content\\LevelData\\" + LevelName + ".map";
+                Map = Path.Combine("Content", "LevelData", LevelName + ".map");
                 _FileStream = new FileStream(Map, FileMode.Create);
                 using (_BinaryWriter = new BinaryWriter(_FileStream))
                 {

@@ -8,8 +8,18 @@ using Microsoft.Xna.Framework.Storage;
 
 namespace AoS
 {
+    /// <summary>
+    /// Behaviour codes the boss code passes as a sprite's image or a peep's travel time.
+    /// </summary>
+    enum Sprites_Behaviour { FLY_AND_FADE = 0, FALL_AND_FADE = 1, FLY_IN_STRAIGHT = 200 }
+
     class Sprites
     {
+        /// <summary>
+        /// Sprite types the boss code spawns by name.
+        /// </summary>
+        public enum ID { EEL_BUBBLES = 3, BLOOD = 5, THE_SPIDER_BOSS_WEB = 6, BUBBLE = 7 }
+
         /// <summary>
         /// TotalActive counts only the slots from StartingPos onward that survived the last Update.
         /// </summary>
@@ -162,7 +172,7 @@ namespace AoS
                         // and the batch is still closed after the loop.
                         if (Image == 0) { break; }
                         Image -= 1;
-                        if (Image == 50) { Col = new Color(Col.R, Col.G, Col.B, 128); }
+                        if (Image == 50) { Col = new Color(Col.R, Col.G, Col.B, (byte)128); }
                     }
                     if (Type == 2)//Coin
                     {
@@ -309,7 +319,7 @@ namespace AoS
                     {
                         Image = 240 + (Type - 245);
                         MOVE_SPEED = 1;
-                        Col = new Color((byte)255, (byte)255, (byte)255, (byte)128+42);
+                        Col = new Color((byte)255, (byte)255, (byte)255, (byte)(128+42));
 
                         // A horizontal squash driven by cos(CountUp*4 degrees). It completes a
                         // full turn every 90 frames, and the absolute value keeps the width from
