@@ -287,8 +287,9 @@ namespace AoS
     public class Player
     {
         public PlayerIndex PlayerIndex;
-        public GamePadState GamePad_Current;
-        public GamePadState GamePad_Previous;
+        // The pad's state is not game data; MonoGame's GamePadState cannot go through XmlSerializer.
+        [XmlIgnore] public GamePadState GamePad_Current;
+        [XmlIgnore] public GamePadState GamePad_Previous;
 
         public const int MAX_JUMP_COUNTER = 20;
 
