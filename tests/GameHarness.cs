@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using AoS;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace AoS.Tests
+{
+    /// <summary>
+    /// Runs the real Game1 frame by frame under Xvfb, from the tests' build output (where Content/
+    /// is), with its storage in a temporary folder and the keyboard set by the test.
+    /// </summary>
+    public sealed class GameHarness : IDisposable
+    {
+        public readonly Game1 Game;
+        private readonly List<Keys> keys = new List<Keys>();
+        private readonly MethodInfo pumpEvents;
+        private readonly object platform;
+
+        public static string Storage { get; private set; }
+
+        static GameHarness()
+        {
+            Storage = Path.Combine(Path.GetTempPath(), "aos-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Storage);
+            Environment.CurrentDirectory = AppContext.BaseDirectory;
+        }
+
+        public GameHarness()
+        {
+            Game = new Game1();
+            Game.IsFixedTimeStep = false;
+            platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+            pumpEvents = platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance);
+            typeof(Keyboard).GetMethod("SetKeys", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { keys });
+            Frames(1);
+        }
+
+        public void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                pumpEvents.Invoke(platform, null);
+                Game.RunOneFrame();
+            }
+        }
+
+        /// <summary>Holds the keys down for a few frames, then lets them go for a few.</summary>
+        public void Press(params Keys[] pressed)
+        {
+            keys.AddRange(pressed);
+            Frames(3);
+            foreach (Keys k in pressed) keys.Remove(k);
+            Frames(3);
+        }
+
+        public void Hold(params Keys[] held) { keys.Clear(); keys.AddRange(held); }
+
+        public T Get<T>(string field)
+        {
+            return (T)typeof(Game1).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+        }
+
+        public void Call(string method, params object[] args)
+        {
+            typeof(Game1).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Game, args);
+        }
+
+        internal GD Data { get { return Get<GD>("GameData"); } }
+        internal Player Player { get { return Get<Player>("PlayerData"); } }
+        internal MapData Map { get { return Get<MapData>("MapData"); } }
+        internal Peeps Peeps { get { return Get<Peeps>("PeepsData"); } }
+        public int State { get { return Data.GameState_Current; } }
+
+        public bool ExitRequested
+        {
+            get { return (int)platform.GetType().GetField("_isExiting", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(platform) > 0; }
+        }
+
+        /// <summary>Runs frames until the state is reached, at most limit frames.</summary>
+        public void RunUntil(Func<bool> done, int limit = 600)
+        {
+            for (int i = 0; i < limit && !done(); i++) Frames(1);
+            Assert.True(done(), "not reached in " + limit + " frames; state " + State);
+        }
+
+        /// <summary>Title screen: Enter holds the virtual pad's Start, which opens the main menu.</summary>
+        public void PassTitle()
+        {
+            RunUntil(() => State == 5, 50);
+            Hold(Keys.Enter);
+            RunUntil(() => State == 10, 100);
+            Hold();
+            Frames(45);
+        }
+
+        /// <summary>MonoGame shuts OpenAL down with the game but keeps it marked as started: a restart needs it started again.</summary>
+        public void Dispose()
+        {
+            Game.Dispose();
+            typeof(Microsoft.Xna.Framework.Audio.SoundEffect).GetField("_systemState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+        }
+    }
+}
