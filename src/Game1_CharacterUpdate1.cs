@@ -88,13 +88,13 @@ namespace AoS
             {
 
                 // With ground underfoot and no wall ahead, the code looks 10 across and 20 down to
-                // see whether there is ground ahead. The result is collapsed to 0 or 1. The
-                // non-short-circuit & makes both sides evaluate, which is harmless here because
-                // they are plain comparisons.
+                // see whether there is ground ahead. A gap there becomes 1 and ground becomes 0,
+                // so a ledge turns the creature as a wall does. The non-short-circuit & makes both
+                // sides evaluate, which is harmless here because they are plain comparisons.
                 if (b != 0 & checkblock == 0)
                 {
                     checkblock = (long)MapData.GetBlock_Fo(p + new Vector2(10, 20));
-                    if (checkblock != 0)
+                    if (checkblock == 0)
                     {
                         checkblock = 1;
                     }
@@ -104,7 +104,7 @@ namespace AoS
                     }
                 }
 
-                // A non-zero value means a wall ahead or a ledge check that found something. Block
+                // A non-zero value means a wall ahead or a ledge check that found a gap. Block
                 // id 3 is exempt from turning the creature back. Turning restores the old x and
                 // flips direction, so the creature never steps into the blocking tile.
                 if (checkblock != 0)
@@ -125,7 +125,7 @@ namespace AoS
                     if (b != 0 & uniqueblock == 0)
                     {
                         uniqueblock = (long)MapData.GetBlock_Fo(p + new Vector2(-10, 20));
-                        if (uniqueblock != 0)
+                        if (uniqueblock == 0)
                         {
                             uniqueblock = 1;
                         }
@@ -370,7 +370,7 @@ namespace AoS
                 if (b != 0 & checkblock == 0)
                 {
                     checkblock = (long)MapData.GetBlock_Fo(p + new Vector2(10, 20));
-                    if (checkblock != 0)
+                    if (checkblock == 0)
                     {
                         checkblock = 1;
                     }
@@ -396,7 +396,7 @@ namespace AoS
                     if (b != 0 & uniqueblock == 0)
                     {
                         uniqueblock = (long)MapData.GetBlock_Fo(p + new Vector2(-10, 20));
-                        if (uniqueblock != 0)
+                        if (uniqueblock == 0)
                         {
                             uniqueblock = 1;
                         }
@@ -519,7 +519,7 @@ namespace AoS
                 if (b != 0 & checkblock == 0)
                 {
                     checkblock = (long)MapData.GetBlock_Fo(p + new Vector2(10, 20));
-                    if (checkblock != 0)
+                    if (checkblock == 0)
                     {
                         checkblock = 1;
                     }
@@ -545,7 +545,7 @@ namespace AoS
                     if (b != 0 & uniqueblock == 0)
                     {
                         uniqueblock = (long)MapData.GetBlock_Fo(p + new Vector2(-10, 20));
-                        if (uniqueblock != 0)
+                        if (uniqueblock == 0)
                         {
                             uniqueblock = 1;
                         }
@@ -658,7 +658,7 @@ namespace AoS
                 if (b != 0 & checkblock == 0)
                 {
                     checkblock = (long)MapData.GetBlock_Fo(p + new Vector2(10, 20));
-                    if (checkblock != 0)
+                    if (checkblock == 0)
                     {
                         checkblock = 1;
                     }
@@ -684,7 +684,7 @@ namespace AoS
                     if (b != 0 & uniqueblock == 0)
                     {
                         uniqueblock = (long)MapData.GetBlock_Fo(p + new Vector2(-10, 20));
-                        if (uniqueblock != 0)
+                        if (uniqueblock == 0)
                         {
                             uniqueblock = 1;
                         }
