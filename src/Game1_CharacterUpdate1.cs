@@ -757,8 +757,61 @@ namespace AoS
                 Particle.Add(7, 0, PeepsData.Data[c].Coords, new Vector2(0, 0), new Vector2(0, -6), 0, 0, 10);
             }
         }
-    
-        private void Update_Character_MovingBlock1(int c) { throw new NotImplementedException("moving block: issue 4"); }
+
+
+
+        void Update_Character_MovingBlock1(int c)
+        {
+            Vector2 Move;
+            float Top;
+            bool Standing;
+
+            // A cell with no SxSy gives a NaN direction from Normalize. Such a block stays put.
+            if (float.IsNaN(PeepsData.Data[c].Velocity.X) | float.IsNaN(PeepsData.Data[c].Velocity.Y))
+            {
+                PeepsData.Data[c].Velocity = new Vector2(0, 0);
+            }
+
+            // The velocity is one pixel a frame, so CountUpMAX frames cover the cell's SxSy in
+            // blocks. Then the block turns back and counts again from 0.
+            if (PeepsData.Data[c].CountUpMAX > 0 & PeepsData.Data[c].CountUp >= PeepsData.Data[c].CountUpMAX)
+            {
+                PeepsData.Data[c].Velocity *= -1;
+                PeepsData.Data[c].CountUp = 0;
+            }
+
+            if (GameData.EDITOR_MODE == 0)
+            {
+                Move = PeepsData.Data[c].Velocity;
+
+                // The block is drawn 96 wide and 64 high above its coordinates. The player stands
+                // on it when the feet were on or above its top last frame and are at or below it
+                // now. Standing feet are one pixel above the top, as on a map block.
+                Top = PeepsData.Data[c].Coords.Y - 64;
+                Standing = PlayerData.Velocity.Y >= 0 &
+                    Math.Abs(PlayerData.Coords.X - PeepsData.Data[c].Coords.X) <= 48 &
+                    PlayerData.Coords_Previous.Y <= Top &
+                    PlayerData.Coords.Y >= Top - 1;
+
+                PeepsData.Data[c].Coords += Move;
+
+                if (Standing)
+                {
+                    PlayerData.Coords.Y = PeepsData.Data[c].Coords.Y - 64 - 1;
+                    PlayerData.Velocity.Y = 0;
+                    PlayerData.OnTheGround = true;
+
+                    // The player is carried sideways unless a wall is in the way.
+                    if (MapData.GetBlock_Fo(PlayerData.Coords + new Vector2(Move.X + 10 * Math.Sign(Move.X), -10)) == 0)
+                    {
+                        PlayerData.Coords.X += Move.X;
+                    }
+                }
+            }
+
+            // Weapons do not destroy it.
+            PeepsData.Data[c].GettingHit = 0;
+        }
         private void Update_Character_FallingBlock1(int c) { throw new NotImplementedException("falling block: issue 4"); }
         private void Update_Character_Skull_LeftandRight(int c, bool b) { throw new NotImplementedException("skull: issue 4"); }
         private void Update_Character_BOSS_ICE(int c) { throw new NotImplementedException("ice boss: issue 4"); }
