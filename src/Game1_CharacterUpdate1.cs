@@ -812,7 +812,81 @@ namespace AoS
             // Weapons do not destroy it.
             PeepsData.Data[c].GettingHit = 0;
         }
-        private void Update_Character_FallingBlock1(int c) { throw new NotImplementedException("falling block: issue 4"); }
+
+
+
+        void Update_Character_FallingBlock1(int c)
+        {
+            float Top;
+            bool Standing;
+            long b;
+
+            // Sprites.Draw takes the block sheet of the level's texture set from Image.
+            PeepsData.Data[c].Image = GameData.Game_Texture_Set;
+
+            // The block is drawn 128 by 128 above its coordinates, from 32 left of them to 96
+            // right, so over its own cell and the one to the right. The player stands on it as on
+            // the moving block.
+            Top = PeepsData.Data[c].Coords.Y - 128;
+            Standing = GameData.EDITOR_MODE == 0 &
+                PlayerData.Velocity.Y >= 0 &
+                Math.Abs(PlayerData.Coords.X - (PeepsData.Data[c].Coords.X + 32)) <= 64 &
+                PlayerData.Coords_Previous.Y <= Top &
+                PlayerData.Coords.Y >= Top - 1;
+
+            if ((PeepsData.Data[c].CountUp >= 0 & PeepsData.Data[c].CountUp <= 1) | GameData.EDITOR_MODE != 0)
+            {
+                // Waiting, and always in the editor: CountUp is held at 0 and the cell's direction
+                // (NaN for a cell with no SxSy) is not used. Being stood on starts 40 frames of
+                // shaking, which Sprites.Draw does while CountUp is negative.
+                PeepsData.Data[c].CountUp = 0;
+                PeepsData.Data[c].Velocity = new Vector2(0, 0);
+                if (Standing)
+                {
+                    PeepsData.Data[c].CountUp = -40;
+                }
+            }
+            else if (PeepsData.Data[c].CountUp < 0)
+            {
+                // On the last shaking frame CountUp is set to 1, so it counts up from 2 and the
+                // block never waits or shakes again.
+                if (PeepsData.Data[c].CountUp == -1)
+                {
+                    PeepsData.Data[c].CountUp = 1;
+                }
+            }
+            else
+            {
+                // Falling: gravity 0.5 a frame up to 8, less than a block, until the map is solid
+                // under the middle of either of its two cells. It is then lifted onto that block's
+                // surface, the higher one if both are solid, and falls again if the floor goes.
+                PeepsData.Data[c].Velocity.Y += 0.5f;
+                if (PeepsData.Data[c].Velocity.Y > 8) PeepsData.Data[c].Velocity.Y = 8;
+
+                PeepsData.Data[c].Coords.Y += PeepsData.Data[c].Velocity.Y;
+
+                for (int i = 0; i <= 64; i += 64)
+                {
+                    b = MapData.GetBlock_Fo(PeepsData.Data[c].Coords + new Vector2(i, 0));
+                    if (b != 0)
+                    {
+                        PeepsData.Data[c].Coords.Y = (int)(PeepsData.Data[c].Coords.Y / 64) * 64 +
+                            MapData.BlockData[b, (int)(PeepsData.Data[c].Coords.X + i) & 63];
+                        PeepsData.Data[c].Velocity.Y = 0;
+                    }
+                }
+            }
+
+            if (Standing)
+            {
+                PlayerData.Coords.Y = PeepsData.Data[c].Coords.Y - 128 - 1;
+                PlayerData.Velocity.Y = 0;
+                PlayerData.OnTheGround = true;
+            }
+
+            // Weapons do not destroy it.
+            PeepsData.Data[c].GettingHit = 0;
+        }
         private void Update_Character_Skull_LeftandRight(int c, bool b) { throw new NotImplementedException("skull: issue 4"); }
         private void Update_Character_BOSS_ICE(int c) { throw new NotImplementedException("ice boss: issue 4"); }
     }
