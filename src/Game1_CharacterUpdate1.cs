@@ -887,7 +887,78 @@ namespace AoS
             // Weapons do not destroy it.
             PeepsData.Data[c].GettingHit = 0;
         }
-        private void Update_Character_Skull_LeftandRight(int c, bool b) { throw new NotImplementedException("skull: issue 4"); }
+
+
+
+        void Update_Character_Skull_LeftandRight(int c, bool b)
+        {
+            int Period = 120;
+            Vector2 Stone;
+
+            // The throw period is the cell's CountUpMAX (SxSy length x 64 frames), or 120 frames
+            // for a cell with no SxSy.
+            if (PeepsData.Data[c].CountUpMAX > 0)
+            {
+                Period = PeepsData.Data[c].CountUpMAX;
+            }
+
+            // Sprites.Draw takes the block sheet of the level's texture set from Image. The skull
+            // does not move; the cell's direction is not used.
+            PeepsData.Data[c].Image = GameData.Game_Texture_Set;
+            PeepsData.Data[c].Velocity = new Vector2(0, 0);
+
+            // From 16 frames before a throw until it throws, it shows its throwing frame, which
+            // Sprites.Draw picks while Velocity.Y is above 0.
+            if (PeepsData.Data[c].CountUp >= Period - 16)
+            {
+                PeepsData.Data[c].Velocity.Y = 1;
+            }
+
+            if (PeepsData.Data[c].CountUp >= Period)
+            {
+                PeepsData.Data[c].CountUp = 0;
+
+                if (GameData.EDITOR_MODE == 0)
+                {
+                    // Skull 241 throws a 401 stone to the left and 242 a 402 stone to the right,
+                    // from the edge of its cell at 3 a frame for up to 200 frames. The stone
+                    // flies level one pixel above the skull's floor, where a standing player's
+                    // feet are, since it only hurts within 16 pixels of them.
+                    if (b)
+                    {
+                        Stone = PeepsData.Data[c].Coords + new Vector2(-32, -1);
+                        Particle.Add(401, GameData.Game_Texture_Set, Stone, new Vector2(0, 0), new Vector2(-3, 0), 1.0f, 0, 200);
+                    }
+                    else
+                    {
+                        Stone = PeepsData.Data[c].Coords + new Vector2(32, -1);
+                        Particle.Add(402, GameData.Game_Texture_Set, Stone, new Vector2(0, 0), new Vector2(3, 0), 1.0f, 0, 200);
+                    }
+
+                    // The flash is drawn centred half its size left of and its full size above
+                    // its coordinates, so this centres it on the stone. Its CountDown is its alpha.
+                    Particle.Add(405, 0, Stone + new Vector2(32, 32), new Vector2(0, 0), new Vector2(0, 0), 1.0f, 0, 128);
+
+                    Play_Enemies_Sound(c, "Spike Ball");
+                }
+            }
+
+            if (PeepsData.Data[c].GettingHit != 0)
+            {
+                PeepsData.Data[c].HitPoints -= PeepsData.Data[c].GettingHit;
+                if (PeepsData.Data[c].HitPoints <= 0)
+                {
+                    PeepsData.Data[c].IsActive = false;
+                    MapData.Clear_Baddie_XYBlock(PeepsData.Data[c].Start_XB, PeepsData.Data[c].Start_YB);
+                    // Type - 200 would pick the player's sheet for the pieces; 50 is the plain
+                    // splash the bee boss uses.
+                    Create_Shatter(PeepsData.Data[c].Coords, 50);
+                    SoundBank_Enemies.PlayCue("Enemy Splat");
+                    PlayerData.Score += 500;
+                }
+                PeepsData.Data[c].GettingHit = 0;
+            }
+        }
         private void Update_Character_BOSS_ICE(int c) { throw new NotImplementedException("ice boss: issue 4"); }
     }
 }
