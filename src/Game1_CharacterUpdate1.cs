@@ -959,6 +959,104 @@ namespace AoS
                 PeepsData.Data[c].GettingHit = 0;
             }
         }
-        private void Update_Character_BOSS_ICE(int c) { throw new NotImplementedException("ice boss: issue 4"); }
+
+
+
+        void Update_Character_BOSS_ICE(int c)
+        {
+            Vector2 Coords = PeepsData.Data[c].Coords;
+            Vector2 Home = new Vector2(PeepsData.Data[c].Start_XB * 64 + 32, PeepsData.Data[c].Start_YB * 64 + 64);
+            Vector2 Stone;
+            float Boss_Damage;
+
+            // Coords are the middle of the boss (the 205 pixel sprite and the 256 pixel hit box
+            // are centred on them). It glides toward the player at 1.25 a frame, stops at a wall
+            // 110 to either side and stays within 8 blocks of its cell, and bobs 24 up and down
+            // about its cell's foot every 120 ticks.
+            if (PlayerData.Coords.X < Coords.X - 8 & MapData.GetBlock_Fo(Coords + new Vector2(-110, 0)) == 0)
+            {
+                Coords.X -= 1.25f;
+            }
+            if (PlayerData.Coords.X > Coords.X + 8 & MapData.GetBlock_Fo(Coords + new Vector2(110, 0)) == 0)
+            {
+                Coords.X += 1.25f;
+            }
+            if (Coords.X < Home.X - 512) Coords.X = Home.X - 512;
+            if (Coords.X > Home.X + 512) Coords.X = Home.X + 512;
+
+            Coords.Y = Home.Y + (float)Math.Sin(MathHelper.ToRadians(GLOBAL_COUNTER1 * 3)) * 24;
+
+            // Every 150 frames, outside the editor and with the player on the ground within 640
+            // across and 320 down or up, it sends a stone along the player's floor from under
+            // itself toward the player, as the skulls throw them.
+            if (PeepsData.Data[c].CountUp >= 150)
+            {
+                PeepsData.Data[c].CountUp = 0;
+
+                Stone = new Vector2(Coords.X, PlayerData.Coords.Y);
+                if (GameData.EDITOR_MODE == 0 & PlayerData.OnTheGround &
+                    Math.Abs(PlayerData.Coords.X - Coords.X) < 640 &
+                    Math.Abs(PlayerData.Coords.Y - Coords.Y) < 320)
+                {
+                    if (PlayerData.Coords.X < Coords.X)
+                    {
+                        Particle.Add(401, GameData.Game_Texture_Set, Stone, new Vector2(0, 0), new Vector2(-3, 0), 1.0f, 0, 250);
+                    }
+                    else
+                    {
+                        Particle.Add(402, GameData.Game_Texture_Set, Stone, new Vector2(0, 0), new Vector2(3, 0), 1.0f, 0, 250);
+                    }
+                    Particle.Add(405, 0, Stone + new Vector2(32, 32), new Vector2(0, 0), new Vector2(0, 0), 1.0f, 0, 128);
+                }
+            }
+
+            PeepsData.Data[c].Coords = Coords;
+
+            // Sprites.Draw cuts 190 x 165 frames 204 apart along the top of the sheet. Taken as
+            // 1024 wide like the bee and pyramid boss sheets, it holds five, the last ending at
+            // x 1006.
+            PeepsData.Data[c].Image = (GLOBAL_COUNTER1 / 8) % 5;
+
+            // The position is set above, not stepped by Velocity. A zero Velocity also keeps
+            // Velocity.X from going below 0, which would pick another source rectangle.
+            PeepsData.Data[c].Velocity = new Vector2(0, 0);
+
+            if (PeepsData.Data[c].GettingHit != 0)
+            {
+                PeepsData.Data[c].HitPoints -= PeepsData.Data[c].GettingHit;
+
+                if (PeepsData.Data[c].HitPoints <= 0)
+                {
+                    PeepsData.Data[c].IsActive = false;
+                    MapData.Clear_Baddie_XYBlock(PeepsData.Data[c].Start_XB, PeepsData.Data[c].Start_YB);
+
+                    Create_Shatter(PeepsData.Data[c].Coords, PeepsData.Data[c].Type - 200);
+                    Create_Shatter(PeepsData.Data[c].Coords + new Vector2((GLOBAL_RANDOM.Next(120) - 60), (GLOBAL_RANDOM.Next(120) - 60)), PeepsData.Data[c].Type - 200);
+                    Create_Shatter(PeepsData.Data[c].Coords + new Vector2((GLOBAL_RANDOM.Next(120) - 60), (GLOBAL_RANDOM.Next(120) - 60)), PeepsData.Data[c].Type - 200);
+
+                    // As the other bosses, it opens the exit at the player's restore point.
+                    MapData.SetBlock_Fo(PlayerData.Coords_RESTORE_POINT * 1, 89);
+
+                    SoundBank_Enemies.PlayCue("Enemy Splat");
+
+                    PlayerData.Score += 50000;
+                }
+                PeepsData.Data[c].GettingHit = 0;
+
+                Particle.Add((short)Sprites.ID.BUBBLE, (byte)Sprites_Behaviour.FLY_AND_FADE,
+                    PeepsData.Data[c].Coords, new Vector2(0, 0), new Vector2(0, -6), 0, 0, 10);
+            }
+
+            // Add to music: the bar shows the damage taken out of its 5000 hit points.
+            Boss_Damage = (float)PeepsData.Data[c].HitPoints / 5000;
+
+            if (Boss_Damage < 0)
+                Boss_Damage = 0;
+
+            if (Boss_Damage > 1)
+                Boss_Damage = 1;
+
+            Music_Track.SetVariable("Boss Damage", 1 - Boss_Damage);
+        }
     }
 }
