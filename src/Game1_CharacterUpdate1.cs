@@ -88,13 +88,13 @@ namespace AoS
             {
 
                 // With ground underfoot and no wall ahead, the code looks 10 across and 20 down to
-                // see whether there is ground ahead. The result is collapsed to 0 or 1. The
-                // non-short-circuit & makes both sides evaluate, which is harmless here because
-                // they are plain comparisons.
+                // see whether there is ground ahead. A gap there becomes 1 and ground becomes 0,
+                // so a ledge turns the creature as a wall does. The non-short-circuit & makes both
+                // sides evaluate, which is harmless here because they are plain comparisons.
                 if (b != 0 & checkblock == 0)
                 {
                     checkblock = (long)MapData.GetBlock_Fo(p + new Vector2(10, 20));
-                    if (checkblock != 0)
+                    if (checkblock == 0)
                     {
                         checkblock = 1;
                     }
@@ -104,7 +104,7 @@ namespace AoS
                     }
                 }
 
-                // A non-zero value means a wall ahead or a ledge check that found something. Block
+                // A non-zero value means a wall ahead or a ledge check that found a gap. Block
                 // id 3 is exempt from turning the creature back. Turning restores the old x and
                 // flips direction, so the creature never steps into the blocking tile.
                 if (checkblock != 0)
@@ -125,7 +125,7 @@ namespace AoS
                     if (b != 0 & uniqueblock == 0)
                     {
                         uniqueblock = (long)MapData.GetBlock_Fo(p + new Vector2(-10, 20));
-                        if (uniqueblock != 0)
+                        if (uniqueblock == 0)
                         {
                             uniqueblock = 1;
                         }
@@ -370,7 +370,7 @@ namespace AoS
                 if (b != 0 & checkblock == 0)
                 {
                     checkblock = (long)MapData.GetBlock_Fo(p + new Vector2(10, 20));
-                    if (checkblock != 0)
+                    if (checkblock == 0)
                     {
                         checkblock = 1;
                     }
@@ -396,7 +396,7 @@ namespace AoS
                     if (b != 0 & uniqueblock == 0)
                     {
                         uniqueblock = (long)MapData.GetBlock_Fo(p + new Vector2(-10, 20));
-                        if (uniqueblock != 0)
+                        if (uniqueblock == 0)
                         {
                             uniqueblock = 1;
                         }
@@ -519,7 +519,7 @@ namespace AoS
                 if (b != 0 & checkblock == 0)
                 {
                     checkblock = (long)MapData.GetBlock_Fo(p + new Vector2(10, 20));
-                    if (checkblock != 0)
+                    if (checkblock == 0)
                     {
                         checkblock = 1;
                     }
@@ -545,7 +545,7 @@ namespace AoS
                     if (b != 0 & uniqueblock == 0)
                     {
                         uniqueblock = (long)MapData.GetBlock_Fo(p + new Vector2(-10, 20));
-                        if (uniqueblock != 0)
+                        if (uniqueblock == 0)
                         {
                             uniqueblock = 1;
                         }
@@ -658,7 +658,7 @@ namespace AoS
                 if (b != 0 & checkblock == 0)
                 {
                     checkblock = (long)MapData.GetBlock_Fo(p + new Vector2(10, 20));
-                    if (checkblock != 0)
+                    if (checkblock == 0)
                     {
                         checkblock = 1;
                     }
@@ -684,7 +684,7 @@ namespace AoS
                     if (b != 0 & uniqueblock == 0)
                     {
                         uniqueblock = (long)MapData.GetBlock_Fo(p + new Vector2(-10, 20));
-                        if (uniqueblock != 0)
+                        if (uniqueblock == 0)
                         {
                             uniqueblock = 1;
                         }
@@ -757,10 +757,306 @@ namespace AoS
                 Particle.Add(7, 0, PeepsData.Data[c].Coords, new Vector2(0, 0), new Vector2(0, -6), 0, 0, 10);
             }
         }
-    
-        private void Update_Character_MovingBlock1(int c) { throw new NotImplementedException("moving block: issue 4"); }
-        private void Update_Character_FallingBlock1(int c) { throw new NotImplementedException("falling block: issue 4"); }
-        private void Update_Character_Skull_LeftandRight(int c, bool b) { throw new NotImplementedException("skull: issue 4"); }
-        private void Update_Character_BOSS_ICE(int c) { throw new NotImplementedException("ice boss: issue 4"); }
+
+
+
+        void Update_Character_MovingBlock1(int c)
+        {
+            Vector2 Move;
+            float Top;
+            bool Standing;
+
+            // A cell with no SxSy gives a NaN direction from Normalize. Such a block stays put.
+            if (float.IsNaN(PeepsData.Data[c].Velocity.X) | float.IsNaN(PeepsData.Data[c].Velocity.Y))
+            {
+                PeepsData.Data[c].Velocity = new Vector2(0, 0);
+            }
+
+            // The velocity is one pixel a frame, so CountUpMAX frames cover the cell's SxSy in
+            // blocks. Then the block turns back and counts again from 0.
+            if (PeepsData.Data[c].CountUpMAX > 0 & PeepsData.Data[c].CountUp >= PeepsData.Data[c].CountUpMAX)
+            {
+                PeepsData.Data[c].Velocity *= -1;
+                PeepsData.Data[c].CountUp = 0;
+            }
+
+            if (GameData.EDITOR_MODE == 0)
+            {
+                Move = PeepsData.Data[c].Velocity;
+
+                // The block is drawn 96 wide and 64 high above its coordinates. The player stands
+                // on it when the feet were on or above its top last frame and are at or below it
+                // now. Standing feet are one pixel above the top, as on a map block.
+                Top = PeepsData.Data[c].Coords.Y - 64;
+                Standing = PlayerData.Velocity.Y >= 0 &
+                    Math.Abs(PlayerData.Coords.X - PeepsData.Data[c].Coords.X) <= 48 &
+                    PlayerData.Coords_Previous.Y <= Top &
+                    PlayerData.Coords.Y >= Top - 1;
+
+                PeepsData.Data[c].Coords += Move;
+
+                if (Standing)
+                {
+                    PlayerData.Coords.Y = PeepsData.Data[c].Coords.Y - 64 - 1;
+                    PlayerData.Velocity.Y = 0;
+                    PlayerData.OnTheGround = true;
+
+                    // The player is carried sideways unless a wall is in the way.
+                    if (MapData.GetBlock_Fo(PlayerData.Coords + new Vector2(Move.X + 10 * Math.Sign(Move.X), -10)) == 0)
+                    {
+                        PlayerData.Coords.X += Move.X;
+                    }
+                }
+            }
+
+            // Weapons do not destroy it.
+            PeepsData.Data[c].GettingHit = 0;
+        }
+
+
+
+        void Update_Character_FallingBlock1(int c)
+        {
+            float Top;
+            bool Standing;
+            long b;
+
+            // Sprites.Draw takes the block sheet of the level's texture set from Image.
+            PeepsData.Data[c].Image = GameData.Game_Texture_Set;
+
+            // The block is drawn 128 by 128 above its coordinates, from 32 left of them to 96
+            // right, so over its own cell and the one to the right. The player stands on it as on
+            // the moving block.
+            Top = PeepsData.Data[c].Coords.Y - 128;
+            Standing = GameData.EDITOR_MODE == 0 &
+                PlayerData.Velocity.Y >= 0 &
+                Math.Abs(PlayerData.Coords.X - (PeepsData.Data[c].Coords.X + 32)) <= 64 &
+                PlayerData.Coords_Previous.Y <= Top &
+                PlayerData.Coords.Y >= Top - 1;
+
+            if ((PeepsData.Data[c].CountUp >= 0 & PeepsData.Data[c].CountUp <= 1) | GameData.EDITOR_MODE != 0)
+            {
+                // Waiting, and always in the editor: CountUp is held at 0 and the cell's direction
+                // (NaN for a cell with no SxSy) is not used. Being stood on starts 40 frames of
+                // shaking, which Sprites.Draw does while CountUp is negative.
+                PeepsData.Data[c].CountUp = 0;
+                PeepsData.Data[c].Velocity = new Vector2(0, 0);
+                if (Standing)
+                {
+                    PeepsData.Data[c].CountUp = -40;
+                }
+            }
+            else if (PeepsData.Data[c].CountUp < 0)
+            {
+                // On the last shaking frame CountUp is set to 1, so it counts up from 2 and the
+                // block never waits or shakes again.
+                if (PeepsData.Data[c].CountUp == -1)
+                {
+                    PeepsData.Data[c].CountUp = 1;
+                }
+            }
+            else
+            {
+                // Falling: gravity 0.5 a frame up to 8, less than a block, until the map is solid
+                // under the middle of either of its two cells. It is then lifted onto that block's
+                // surface, the higher one if both are solid, and falls again if the floor goes.
+                PeepsData.Data[c].Velocity.Y += 0.5f;
+                if (PeepsData.Data[c].Velocity.Y > 8) PeepsData.Data[c].Velocity.Y = 8;
+
+                PeepsData.Data[c].Coords.Y += PeepsData.Data[c].Velocity.Y;
+
+                for (int i = 0; i <= 64; i += 64)
+                {
+                    b = MapData.GetBlock_Fo(PeepsData.Data[c].Coords + new Vector2(i, 0));
+                    if (b != 0)
+                    {
+                        PeepsData.Data[c].Coords.Y = (int)(PeepsData.Data[c].Coords.Y / 64) * 64 +
+                            MapData.BlockData[b, (int)(PeepsData.Data[c].Coords.X + i) & 63];
+                        PeepsData.Data[c].Velocity.Y = 0;
+                    }
+                }
+            }
+
+            if (Standing)
+            {
+                PlayerData.Coords.Y = PeepsData.Data[c].Coords.Y - 128 - 1;
+                PlayerData.Velocity.Y = 0;
+                PlayerData.OnTheGround = true;
+            }
+
+            // Weapons do not destroy it.
+            PeepsData.Data[c].GettingHit = 0;
+        }
+
+
+
+        void Update_Character_Skull_LeftandRight(int c, bool b)
+        {
+            int Period = 120;
+            Vector2 Stone;
+
+            // The throw period is the cell's CountUpMAX (SxSy length x 64 frames), or 120 frames
+            // for a cell with no SxSy.
+            if (PeepsData.Data[c].CountUpMAX > 0)
+            {
+                Period = PeepsData.Data[c].CountUpMAX;
+            }
+
+            // Sprites.Draw takes the block sheet of the level's texture set from Image. The skull
+            // does not move; the cell's direction is not used.
+            PeepsData.Data[c].Image = GameData.Game_Texture_Set;
+            PeepsData.Data[c].Velocity = new Vector2(0, 0);
+
+            // From 16 frames before a throw until it throws, it shows its throwing frame, which
+            // Sprites.Draw picks while Velocity.Y is above 0.
+            if (PeepsData.Data[c].CountUp >= Period - 16)
+            {
+                PeepsData.Data[c].Velocity.Y = 1;
+            }
+
+            if (PeepsData.Data[c].CountUp >= Period)
+            {
+                PeepsData.Data[c].CountUp = 0;
+
+                if (GameData.EDITOR_MODE == 0)
+                {
+                    // Skull 241 throws a 401 stone to the left and 242 a 402 stone to the right,
+                    // from the edge of its cell at 3 a frame for up to 200 frames. The stone
+                    // flies level one pixel above the skull's floor, where a standing player's
+                    // feet are, since it only hurts within 16 pixels of them.
+                    if (b)
+                    {
+                        Stone = PeepsData.Data[c].Coords + new Vector2(-32, -1);
+                        Particle.Add(401, GameData.Game_Texture_Set, Stone, new Vector2(0, 0), new Vector2(-3, 0), 1.0f, 0, 200);
+                    }
+                    else
+                    {
+                        Stone = PeepsData.Data[c].Coords + new Vector2(32, -1);
+                        Particle.Add(402, GameData.Game_Texture_Set, Stone, new Vector2(0, 0), new Vector2(3, 0), 1.0f, 0, 200);
+                    }
+
+                    // The flash is drawn centred half its size left of and its full size above
+                    // its coordinates, so this centres it on the stone. Its CountDown is its alpha.
+                    Particle.Add(405, 0, Stone + new Vector2(32, 32), new Vector2(0, 0), new Vector2(0, 0), 1.0f, 0, 128);
+
+                    Play_Enemies_Sound(c, "Spike Ball");
+                }
+            }
+
+            if (PeepsData.Data[c].GettingHit != 0)
+            {
+                PeepsData.Data[c].HitPoints -= PeepsData.Data[c].GettingHit;
+                if (PeepsData.Data[c].HitPoints <= 0)
+                {
+                    PeepsData.Data[c].IsActive = false;
+                    MapData.Clear_Baddie_XYBlock(PeepsData.Data[c].Start_XB, PeepsData.Data[c].Start_YB);
+                    // Type - 200 would pick the player's sheet for the pieces; 50 is the plain
+                    // splash the bee boss uses.
+                    Create_Shatter(PeepsData.Data[c].Coords, 50);
+                    SoundBank_Enemies.PlayCue("Enemy Splat");
+                    PlayerData.Score += 500;
+                }
+                PeepsData.Data[c].GettingHit = 0;
+            }
+        }
+
+
+
+        void Update_Character_BOSS_ICE(int c)
+        {
+            Vector2 Coords = PeepsData.Data[c].Coords;
+            Vector2 Home = new Vector2(PeepsData.Data[c].Start_XB * 64 + 32, PeepsData.Data[c].Start_YB * 64 + 64);
+            Vector2 Stone;
+            float Boss_Damage;
+
+            // Coords are the middle of the boss (the 205 pixel sprite and the 256 pixel hit box
+            // are centred on them). It glides toward the player at 1.25 a frame, stops at a wall
+            // 110 to either side and stays within 8 blocks of its cell, and bobs 24 up and down
+            // about its cell's foot every 120 ticks.
+            if (PlayerData.Coords.X < Coords.X - 8 & MapData.GetBlock_Fo(Coords + new Vector2(-110, 0)) == 0)
+            {
+                Coords.X -= 1.25f;
+            }
+            if (PlayerData.Coords.X > Coords.X + 8 & MapData.GetBlock_Fo(Coords + new Vector2(110, 0)) == 0)
+            {
+                Coords.X += 1.25f;
+            }
+            if (Coords.X < Home.X - 512) Coords.X = Home.X - 512;
+            if (Coords.X > Home.X + 512) Coords.X = Home.X + 512;
+
+            Coords.Y = Home.Y + (float)Math.Sin(MathHelper.ToRadians(GLOBAL_COUNTER1 * 3)) * 24;
+
+            // Every 150 frames, outside the editor and with the player on the ground within 640
+            // across and 320 down or up, it sends a stone along the player's floor from under
+            // itself toward the player, as the skulls throw them.
+            if (PeepsData.Data[c].CountUp >= 150)
+            {
+                PeepsData.Data[c].CountUp = 0;
+
+                Stone = new Vector2(Coords.X, PlayerData.Coords.Y);
+                if (GameData.EDITOR_MODE == 0 & PlayerData.OnTheGround &
+                    Math.Abs(PlayerData.Coords.X - Coords.X) < 640 &
+                    Math.Abs(PlayerData.Coords.Y - Coords.Y) < 320)
+                {
+                    if (PlayerData.Coords.X < Coords.X)
+                    {
+                        Particle.Add(401, GameData.Game_Texture_Set, Stone, new Vector2(0, 0), new Vector2(-3, 0), 1.0f, 0, 250);
+                    }
+                    else
+                    {
+                        Particle.Add(402, GameData.Game_Texture_Set, Stone, new Vector2(0, 0), new Vector2(3, 0), 1.0f, 0, 250);
+                    }
+                    Particle.Add(405, 0, Stone + new Vector2(32, 32), new Vector2(0, 0), new Vector2(0, 0), 1.0f, 0, 128);
+                }
+            }
+
+            PeepsData.Data[c].Coords = Coords;
+
+            // Sprites.Draw cuts 190 x 165 frames 204 apart along the top of the sheet. Taken as
+            // 1024 wide like the bee and pyramid boss sheets, it holds five, the last ending at
+            // x 1006.
+            PeepsData.Data[c].Image = (GLOBAL_COUNTER1 / 8) % 5;
+
+            // The position is set above, not stepped by Velocity. A zero Velocity also keeps
+            // Velocity.X from going below 0, which would pick another source rectangle.
+            PeepsData.Data[c].Velocity = new Vector2(0, 0);
+
+            if (PeepsData.Data[c].GettingHit != 0)
+            {
+                PeepsData.Data[c].HitPoints -= PeepsData.Data[c].GettingHit;
+
+                if (PeepsData.Data[c].HitPoints <= 0)
+                {
+                    PeepsData.Data[c].IsActive = false;
+                    MapData.Clear_Baddie_XYBlock(PeepsData.Data[c].Start_XB, PeepsData.Data[c].Start_YB);
+
+                    Create_Shatter(PeepsData.Data[c].Coords, PeepsData.Data[c].Type - 200);
+                    Create_Shatter(PeepsData.Data[c].Coords + new Vector2((GLOBAL_RANDOM.Next(120) - 60), (GLOBAL_RANDOM.Next(120) - 60)), PeepsData.Data[c].Type - 200);
+                    Create_Shatter(PeepsData.Data[c].Coords + new Vector2((GLOBAL_RANDOM.Next(120) - 60), (GLOBAL_RANDOM.Next(120) - 60)), PeepsData.Data[c].Type - 200);
+
+                    // As the other bosses, it opens the exit at the player's restore point.
+                    MapData.SetBlock_Fo(PlayerData.Coords_RESTORE_POINT * 1, 89);
+
+                    SoundBank_Enemies.PlayCue("Enemy Splat");
+
+                    PlayerData.Score += 50000;
+                }
+                PeepsData.Data[c].GettingHit = 0;
+
+                Particle.Add((short)Sprites.ID.BUBBLE, (byte)Sprites_Behaviour.FLY_AND_FADE,
+                    PeepsData.Data[c].Coords, new Vector2(0, 0), new Vector2(0, -6), 0, 0, 10);
+            }
+
+            // Add to music: the bar shows the damage taken out of its 5000 hit points.
+            Boss_Damage = (float)PeepsData.Data[c].HitPoints / 5000;
+
+            if (Boss_Damage < 0)
+                Boss_Damage = 0;
+
+            if (Boss_Damage > 1)
+                Boss_Damage = 1;
+
+            Music_Track.SetVariable("Boss Damage", 1 - Boss_Damage);
+        }
     }
 }
