@@ -518,11 +518,43 @@ namespace AoS
             spriteBatch.Draw(Textures[TSet], DRect, SrcRect, Color.White);
         }
     
-        private void Print_SMALL(int x, int y, string text, Color c, int align) { throw new NotImplementedException("issue 3"); }
-        private void Print_BIG(int x, int y, string text, Color c, int align) { throw new NotImplementedException("issue 3"); }
-        private void Print_BIG_Shadow1(int x, int y, string text, Color c, Color shadow, int align) { throw new NotImplementedException("issue 3"); }
-        private void Print_VERYBIG_Shadow1(int x, int y, string text, Color c, Color shadow, int align) { throw new NotImplementedException("issue 3"); }
-        private void Print_VERYBIG_Shadow2(int x, int y, string text, Color c, Color shadow, int align) { throw new NotImplementedException("issue 3"); }
+        // Text helpers. Every caller is outside a sprite batch, so each one opens and closes its
+        // own. Fonts: TextFont_1 BigText1, TextFont_2 SmallText1, TextFont_3 VERYBigText1. The
+        // last argument is the alignment: 0 draws from (x, y), 1 and 2 centre the text on x.
+        private void Print_SMALL(int x, int y, string text, Color c, int align) { Print_Text(TextFont_2, x, y, text, c, Color.Black, 0, align); }
+        private void Print_BIG(int x, int y, string text, Color c, int align) { Print_Text(TextFont_1, x, y, text, c, Color.Black, 0, align); }
+        private void Print_BIG_Shadow1(int x, int y, string text, Color c, Color shadow, int align) { Print_Text(TextFont_1, x, y, text, c, shadow, 1, align); }
+        private void Print_VERYBIG_Shadow1(int x, int y, string text, Color c, Color shadow, int align) { Print_Text(TextFont_3, x, y, text, c, shadow, 1, align); }
+        private void Print_VERYBIG_Shadow2(int x, int y, string text, Color c, Color shadow, int align) { Print_Text(TextFont_3, x, y, text, c, shadow, 2, align); }
+
+        private void Print_Text(SpriteFont Font, int x, int y, string text, Color c, Color shadow, int ShadowStyle, int align)
+        {
+            if (Font == null || string.IsNullOrEmpty(text)) return;
+            // DrawString and MeasureString throw on a character the font lacks unless the font
+            // has a default character, so such characters (gamer tags, loaded names) are dropped.
+            if (Font.DefaultCharacter == null)
+            {
+                System.Text.StringBuilder Safe = new System.Text.StringBuilder(text.Length);
+                foreach (char Ch in text) if (Ch == '\n' || Font.Characters.Contains(Ch)) Safe.Append(Ch);
+                text = Safe.ToString();
+            }
+            Vector2 Pos = new Vector2(x, y);
+            if (align != 0) Pos.X -= (float)Math.Floor(Font.MeasureString(text).X / 2);
+
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            // Style 1 is a drop shadow 2 pixels down-right, as Draw_HUD does by hand; style 2 is
+            // a 2-pixel outline, the shadow drawn at the eight surrounding offsets.
+            if (ShadowStyle == 1) spriteBatch.DrawString(Font, text, Pos + new Vector2(2, 2), shadow);
+            if (ShadowStyle == 2)
+            {
+                for (int dx = -2; dx <= 2; dx += 2)
+                    for (int dy = -2; dy <= 2; dy += 2)
+                        if (dx != 0 || dy != 0) spriteBatch.DrawString(Font, text, Pos + new Vector2(dx, dy), shadow);
+            }
+            spriteBatch.DrawString(Font, text, Pos, c);
+            spriteBatch.End();
+        }
+
         private void Draw_A_Block(int ScrX, int ScrY, int XB, int YB, int Fo, int Ba, int Co) { throw new NotImplementedException("issue 3"); }
         private void Draw_GameStateCheck() { throw new NotImplementedException("issue 3"); }
         private void MyBloomINIT() { }
