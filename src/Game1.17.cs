@@ -555,7 +555,27 @@ namespace AoS
             spriteBatch.End();
         }
 
-        private void Draw_A_Block(int ScrX, int ScrY, int XB, int YB, int Fo, int Ba, int Co) { throw new NotImplementedException("issue 3"); }
+        private void Draw_A_Block(int ScrX, int ScrY, int XB, int YB, int Fo, int Ba, int Co)
+        {
+            // Draws one map cell inside the caller's open batch: the back layer, then the front
+            // layer, then the collectable. 0 means empty on every layer.
+            int TSet = GameData.Game_Texture_Set;
+            Texture2D Sheet = (TSet >= 0 && TSet < Textures.Length) ? Textures[TSet] : null;
+            Rectangle DRect = new Rectangle(ScrX, ScrY, 64, 64);
+            if (Ba != 0 && Sheet != null)
+            {
+                // Layers are 1-based on the same 16-wide sheet of 64px tiles as Draw_A_Block_Fo.
+                int Tile = Ba - 1;
+                spriteBatch.Draw(Sheet, DRect, new Rectangle((Tile & 15) * 64, Tile / 16 * 64, 64, 64), Color.White);
+            }
+            // Draw_A_Block_Fo has no empty check: tile 0 would stamp sheet cell 15.
+            if (Fo != 0 && Sheet != null) Draw_A_Block_Fo(ScrX, ScrY, XB, YB, Fo);
+            if (Co != 0 && Textures[2] != null)
+            {
+                // Collectables are cell Co of the Pickups sheet, as the pickup burst draws them.
+                spriteBatch.Draw(Textures[2], DRect, new Rectangle((Co & 15) * 64, Co / 16 * 64, 64, 64), Color.White);
+            }
+        }
         private void Draw_GameStateCheck() { throw new NotImplementedException("issue 3"); }
         private void MyBloomINIT() { }
         private void DrawBloom() { throw new NotImplementedException("issue 3"); }
