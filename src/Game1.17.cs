@@ -577,7 +577,104 @@ namespace AoS
             }
         }
         private void Draw_GameStateCheck() { throw new NotImplementedException("issue 3"); }
-        private void MyBloomINIT() { }
-        private void DrawBloom() { throw new NotImplementedException("issue 3"); }
+        // Bloom without a custom effect: render targets and SpriteBatch blend states only.
+        // Bloom_Scene holds the game scene (Draw_GameStateCheck binds it before Draw_Game, and it
+        // keeps the last scene for the frozen screens); A and B are half-size work targets.
+        private RenderTarget2D Bloom_Scene, Bloom_TargetA, Bloom_TargetB;
+        private Texture2D Bloom_Pixel;
+        // dest + src, ignoring alpha; and dest - src, which clamps at 0 in a Color target.
+        private BlendState Bloom_Add = new BlendState { ColorSourceBlend = Blend.One, ColorDestinationBlend = Blend.One, AlphaSourceBlend = Blend.One, AlphaDestinationBlend = Blend.One };
+        private BlendState Bloom_Subtract = new BlendState { ColorBlendFunction = BlendFunction.ReverseSubtract, ColorSourceBlend = Blend.One, ColorDestinationBlend = Blend.One, AlphaSourceBlend = Blend.Zero, AlphaDestinationBlend = Blend.One };
+
+        private void MyBloomINIT()
+        {
+            // Called from Initialize, and again from Draw_GameStateCheck when the targets are
+            // missing or the back buffer size has changed (F12 asks for 1280x768).
+            if (GraphicsDevice == null) return;
+            if (Bloom_Scene != null) { Bloom_Scene.Dispose(); Bloom_TargetA.Dispose(); Bloom_TargetB.Dispose(); }
+            PresentationParameters PP = GraphicsDevice.PresentationParameters;
+            int W = Math.Max(PP.BackBufferWidth, 2), H = Math.Max(PP.BackBufferHeight, 2);
+            Bloom_Scene = new RenderTarget2D(GraphicsDevice, W, H, false, SurfaceFormat.Color, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
+            Bloom_TargetA = new RenderTarget2D(GraphicsDevice, W / 2, H / 2, false, SurfaceFormat.Color, DepthFormat.None);
+            Bloom_TargetB = new RenderTarget2D(GraphicsDevice, W / 2, H / 2, false, SurfaceFormat.Color, DepthFormat.None);
+            if (Bloom_Pixel == null)
+            {
+                Bloom_Pixel = new Texture2D(GraphicsDevice, 1, 1);
+                Bloom_Pixel.SetData(new Color[] { Color.White });
+            }
+        }
+
+        private void DrawBloom()
+        {
+            // Leaves the back buffer bound in every case, so what follows (the HUD) is unbloomed.
+            if (Bloom_Scene == null) { GraphicsDevice.SetRenderTarget(null); return; }
+            Rectangle Half = new Rectangle(0, 0, Bloom_TargetA.Width, Bloom_TargetA.Height);
+            Rectangle Full = new Rectangle(0, 0, Bloom_Scene.Width, Bloom_Scene.Height);
+            float Threshold = MathHelper.Clamp(settings.BloomThreshold, 0f, 0.95f);
+
+            // Bright pass: the scene at half size minus the threshold (clamped at 0) into B, then
+            // scaled by 1 / (1 - t) into A, so what is kept spans 0..1 again.
+            GraphicsDevice.SetRenderTarget(Bloom_TargetB);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque, SamplerState.LinearClamp);
+            spriteBatch.Draw(Bloom_Scene, Half, Color.White);
+            spriteBatch.End();
+            spriteBatch.Begin(SpriteSortMode.Deferred, Bloom_Subtract, SamplerState.LinearClamp);
+            spriteBatch.Draw(Bloom_Pixel, Half, new Color(Threshold, Threshold, Threshold, 1f));
+            spriteBatch.End();
+            GraphicsDevice.SetRenderTarget(Bloom_TargetA);
+            GraphicsDevice.Clear(Color.Black);
+            Bloom_Add_Scaled(Bloom_TargetB, Half, 1f / (1f - Threshold));
+
+            // Separable Gaussian blur, A -> B across then B -> A down.
+            RenderTarget2D Shown = Bloom_TargetA;
+            if (showBuffer >= IntermediateBuffer.BlurredHorizontally) { Bloom_Blur(Bloom_TargetA, Bloom_TargetB, new Vector2(1, 0)); Shown = Bloom_TargetB; }
+            if (showBuffer >= IntermediateBuffer.BlurredBothWays) { Bloom_Blur(Bloom_TargetB, Bloom_TargetA, new Vector2(0, 1)); Shown = Bloom_TargetA; }
+
+            GraphicsDevice.SetRenderTarget(null);
+            GraphicsDevice.Clear(Color.Black);
+            if (showBuffer != IntermediateBuffer.FinalResult)
+            {
+                Bloom_Add_Scaled(Shown, Full, 1f);
+                return;
+            }
+            // base x BaseIntensity + bloom x BloomIntensity (the saturations of preset 5 are 1).
+            Bloom_Add_Scaled(Bloom_Scene, Full, settings.BaseIntensity);
+            Bloom_Add_Scaled(Bloom_TargetA, Full, settings.BloomIntensity);
+        }
+
+        private void Bloom_Blur(RenderTarget2D From, RenderTarget2D To, Vector2 Step)
+        {
+            // 15 taps: the centre and 7 pairs at 1.5, 3.5 .. 13.5 texels, each pair landing
+            // between two texels so linear sampling averages them. Weights are a Gaussian with
+            // sigma BlurAmount, normalised to 1, added one copy at a time.
+            float Sigma = Math.Max(settings.BlurAmount, 0.1f);
+            float[] Weight = new float[8];
+            float Total = 0;
+            for (int i = 0; i < 8; i++)
+            {
+                Weight[i] = (float)Math.Exp(-(i * i) / (2 * Sigma * Sigma));
+                Total += (i == 0) ? Weight[i] : 2 * Weight[i];
+            }
+            GraphicsDevice.SetRenderTarget(To);
+            GraphicsDevice.Clear(Color.Black);
+            spriteBatch.Begin(SpriteSortMode.Deferred, Bloom_Add, SamplerState.LinearClamp);
+            spriteBatch.Draw(From, Vector2.Zero, Color.White * (Weight[0] / Total));
+            for (int i = 1; i < 8; i++)
+            {
+                Vector2 Offset = Step * (i * 2 - 0.5f);
+                spriteBatch.Draw(From, Offset, Color.White * (Weight[i] / Total));
+                spriteBatch.Draw(From, -Offset, Color.White * (Weight[i] / Total));
+            }
+            spriteBatch.End();
+        }
+
+        private void Bloom_Add_Scaled(Texture2D Tex, Rectangle Dest, float Amount)
+        {
+            // Adds Tex x Amount to the bound target; a tint cannot pass 1, so an Amount over 1 is
+            // added in whole copies plus the remainder.
+            spriteBatch.Begin(SpriteSortMode.Deferred, Bloom_Add, SamplerState.LinearClamp);
+            for (float Left = Amount; Left > 0.002f; Left -= 1f) spriteBatch.Draw(Tex, Dest, Color.White * Math.Min(Left, 1f));
+            spriteBatch.End();
+        }
     }
 }
