@@ -655,15 +655,19 @@ namespace AoS
                 Weight[i] = (float)Math.Exp(-(i * i) / (2 * Sigma * Sigma));
                 Total += (i == 0) ? Weight[i] : 2 * Weight[i];
             }
+            // Each copy reaches 16 texels past the edges (the clamp sampler repeats the edge
+            // texels there), so shifted copies leave no dark border.
+            Rectangle Src = new Rectangle(-16, -16, From.Width + 32, From.Height + 32);
+            Vector2 Corner = new Vector2(-16, -16);
             GraphicsDevice.SetRenderTarget(To);
             GraphicsDevice.Clear(Color.Black);
             spriteBatch.Begin(SpriteSortMode.Deferred, Bloom_Add, SamplerState.LinearClamp);
-            spriteBatch.Draw(From, Vector2.Zero, Color.White * (Weight[0] / Total));
+            spriteBatch.Draw(From, Corner, Src, Color.White * (Weight[0] / Total));
             for (int i = 1; i < 8; i++)
             {
                 Vector2 Offset = Step * (i * 2 - 0.5f);
-                spriteBatch.Draw(From, Offset, Color.White * (Weight[i] / Total));
-                spriteBatch.Draw(From, -Offset, Color.White * (Weight[i] / Total));
+                spriteBatch.Draw(From, Corner + Offset, Src, Color.White * (Weight[i] / Total));
+                spriteBatch.Draw(From, Corner - Offset, Src, Color.White * (Weight[i] / Total));
             }
             spriteBatch.End();
         }
