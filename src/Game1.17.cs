@@ -576,7 +576,239 @@ namespace AoS
                 spriteBatch.Draw(Textures[2], DRect, new Rectangle((Co & 15) * 64, Co / 16 * 64, 64, 64), Color.White);
             }
         }
-        private void Draw_GameStateCheck() { throw new NotImplementedException("issue 3"); }
+
+        // Draw_Last_State spots a screen being opened: the stat screen counts up from 0 each time.
+        // The count goes by update ticks (GLOBAL_COUNTER1), so it runs at game speed.
+        private int Draw_Last_State = -1;
+        private int StatScreen_LastTick = 0;
+        private bool StatScreen_CuePlayed = false;
+
+        private void Draw_GameStateCheck()
+        {
+            PresentationParameters PP = GraphicsDevice.PresentationParameters;
+            if (Bloom_Scene == null || Bloom_Scene.Width != PP.BackBufferWidth || Bloom_Scene.Height != PP.BackBufferHeight) MyBloomINIT();
+
+            int State = GameData.GameState_Current;
+            if (State == GC.GAMESTATE_STATSCREEEN && Draw_Last_State != State)
+            {
+                G_StatScreen_Item = 0;
+                G_StatScreen_Counter = 0;
+                StatScreen_LastTick = GLOBAL_COUNTER1;
+                StatScreen_CuePlayed = false;
+            }
+            Draw_Last_State = State;
+
+            // A state with no screen of its own (50, 51, 100, 999) is left cleared.
+            GraphicsDevice.SetRenderTarget(null);
+            GraphicsDevice.Clear(Color.Black);
+            string Music = GameData.Menu_MusicOn ? "Music: On" : "Music: Off";
+            // Update_INIT_LEVEL_Keys wraps a level past the last back to 1 before loading it.
+            int Level = (PlayerData.Level > GC.MAX_LEVELS) ? 1 : PlayerData.Level;
+
+            switch (State)
+            {
+                case GC.GAMESTATE_INIT:
+                case GC.GAMESTATE_PRESS_STARTSCREEN:
+                case GC.GAMESTATE_SELECT_STORAGEDEVICE:
+                    Draw_Screen_Image(0);
+                    Draw_Weather();
+                    // On for 30 ticks, off for 30.
+                    if (GLOBAL_COUNTER1 / 30 % 2 == 0) Print_VERYBIG_Shadow1(640, 560, "Press Start", Color.White, Color.Black, 1);
+                    break;
+                case GC.GAMESTATE_MENU: // Update_Menu_Keys
+                    Draw_Screen_Image(30);
+                    Draw_Weather();
+                    Draw_Menu_Options(280, "Start Game", "Controls", Music, "Credits", "High Scores", "Quit");
+                    break;
+                case GC.GAMESTATE_MENU_STARTGAME: // Update_Menu_STARTGAME_Keys
+                    Draw_Screen_Image(30);
+                    Draw_Weather();
+                    Draw_Menu_Options(340, "New Game", "Continue", "Back");
+                    break;
+                case GC.GAMESTATE_MENU_CONTROLS:
+                case GC.GAMESTATE_PAUSED_CONTROLS:
+                    Draw_Screen_Image(31);
+                    Draw_Weather();
+                    break;
+                case GC.GAMESTATE_MENU_CREDITS:
+                    Draw_Screen_Image(30);
+                    Draw_Weather();
+                    Print_VERYBIG_Shadow1(640, 120, "Credits", Color.GreenYellow, Color.Black, 1);
+                    break;
+                case GC.GAMESTATE_HIGHSCORES:
+                    Draw_Screen_Image(30);
+                    Draw_Weather();
+                    Draw_HighScores();
+                    break;
+                case GC.GAMESTATE_MENU_QUITGAME_YN: // Update_Menu_QUITGAME_YN_Keys: 1 back to the menu, 2 exit
+                    Draw_Screen_Image(30);
+                    Draw_Weather();
+                    Print_VERYBIG_Shadow1(640, 200, "Quit?", Color.GreenYellow, Color.Black, 1);
+                    Draw_Menu_Options(340, "Back", "Quit Game");
+                    break;
+                case GC.GAMESTATE_PAUSED_QUITGAME_YN: // Update_PAUSED_QUITGAME_YN_Keys: 1 back to pause, 2 the menu
+                    Draw_Frozen_Game(true);
+                    Print_VERYBIG_Shadow1(640, 200, "Quit?", Color.GreenYellow, Color.Black, 1);
+                    Draw_Menu_Options(340, "Back", "Quit to Menu");
+                    break;
+                case GC.GAMESTATE_INIT_LEVEL:
+                    Draw_Backdrop();
+                    Draw_Weather();
+                    Print_VERYBIG_Shadow1(640, 250, "Level " + Level, Color.GreenYellow, Color.Black, 1);
+                    // Four worlds of four levels each; StageName_Texts holds their four names.
+                    int World = Math.Min(Math.Max((Level - 1) / 4, 0), 3);
+                    if (World < GameData.StageName_Texts.Length) Print_BIG_Shadow1(640, 350, GameData.StageName_Texts[World], Color.White, Color.Black, 1);
+                    break;
+                case GC.GAMESTATE_PLAYING:
+                    if (GameData.EDITOR_MODE == GC.EDITORMODE_IS_FALSE)
+                    {
+                        // The scene goes into Bloom_Scene; DrawBloom, called by Draw_Game before the
+                        // HUD, puts it on the back buffer.
+                        if (Bloom_Scene != null)
+                        {
+                            GraphicsDevice.SetRenderTarget(Bloom_Scene);
+                            GraphicsDevice.Clear(Color.Black);
+                        }
+                        Draw_Game(GLOBAL_GAMETIME);
+                    }
+                    else
+                    {
+                        Draw_Editor(GLOBAL_GAMETIME);
+                        Print_BIG_Shadow1(640, 660, GameData.Editor_Text_Statement, Color.Yellow, Color.Black, 1);
+                    }
+                    break;
+                case GC.GAMESTATE_PAUSED: // Update_Paused_Keys
+                    Draw_Frozen_Game(true);
+                    Print_VERYBIG_Shadow1(640, 150, "Paused", Color.GreenYellow, Color.Black, 1);
+                    Draw_Menu_Options(280, "Continue", Music, "Controls", "Quit");
+                    break;
+                case GC.GAMESTATE_NEXTLEVEL:
+                    Draw_Backdrop();
+                    Draw_Weather();
+                    Print_VERYBIG_Shadow1(640, 250, "Next Level", Color.GreenYellow, Color.Black, 1);
+                    Print_BIG_Shadow1(640, 350, "Level " + Level, Color.White, Color.Black, 1);
+                    break;
+                case GC.GAMESTATE_STATSCREEEN:
+                    Draw_Frozen_Game(false);
+                    Draw_StatScreen();
+                    break;
+                case GC.GAMESTATE_LOSTLIFE:
+                    Draw_Frozen_Game(false);
+                    Print_VERYBIG_Shadow1(640, 250, GameData.Dead_Texts_Current, Color.Red, Color.Black, 1);
+                    Print_BIG_Shadow1(640, 350, "Lives " + PlayerData.Lives, Color.White, Color.Black, 1);
+                    break;
+                case GC.GAMESTATE_ENDGAME:
+                    Draw_Frozen_Game(false);
+                    Print_VERYBIG_Shadow1(640, 250, "Game Over", Color.Red, Color.Black, 1);
+                    Print_BIG_Shadow1(640, 350, "Score " + Return_Padded_Score(), Color.White, Color.Black, 1);
+                    break;
+                case GC.GAMESTATE_GAMECOMPLETE:
+                    Draw_Screen_Image(30);
+                    Draw_Weather();
+                    Print_VERYBIG_Shadow1(640, 250, "Game Complete", Color.GreenYellow, Color.Black, 1);
+                    Print_BIG_Shadow1(640, 350, "Score " + Return_Padded_Score(), Color.White, Color.Black, 1);
+                    break;
+            }
+        }
+
+        private void Draw_Screen_Image(int Slot)
+        {
+            // Full-screen picture; slots LoadContent leaves null are skipped.
+            if (Slot < 0 || Slot >= Textures.Length || Textures[Slot] == null) return;
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Draw(Textures[Slot], new Rectangle(0, 0, 1280, 720), Color.White);
+            spriteBatch.End();
+        }
+
+        private void Draw_Weather()
+        {
+            Weather.Draw(spriteBatch, Textures, new Vector2(MapData.Map_X_Coord, MapData.Map_Y_Coord), SpriteBlendMode.AlphaBlend);
+        }
+
+        private void Draw_Frozen_Game(bool WithHUD)
+        {
+            // Only state 52 draws into Bloom_Scene, so it still holds the last game scene; it is
+            // put through the bloom again rather than re-running Draw_Game, whose block pass
+            // spawns portal particles and spike sounds. Then it is dimmed.
+            DrawBloom();
+            if (WithHUD) Draw_HUD();
+            if (Bloom_Pixel == null) return;
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Draw(Bloom_Pixel, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, 150));
+            spriteBatch.End();
+        }
+
+        private Color Draw_Flash()
+        {
+            // Alternates every 8 counts, as the message box arrow does.
+            return (GLOBAL_COUNTER1 / 8 % 2 == 0) ? Color.Red : Color.Yellow;
+        }
+
+        private void Draw_Menu_Options(int Y, params string[] Options)
+        {
+            // Options are numbered from 1 as GameData.Menu_Option counts them.
+            for (int i = 0; i < Options.Length; i++)
+            {
+                Color TColor = (GameData.Menu_Option == i + 1) ? Draw_Flash() : Color.White;
+                Print_BIG_Shadow1(640, Y + i * 60, Options[i], TColor, Color.Black, 1);
+            }
+        }
+
+        private void Draw_HighScores()
+        {
+            Print_VERYBIG_Shadow1(640, 70, "High Scores", Color.GreenYellow, Color.Black, 1);
+            HighScoresTable Chart = HighScoreChart;
+            if (Chart == null || Chart.Name == null || Chart.Score == null) return;
+            int Rows = Math.Min(HighScoresTable.MAX_LIST_SIZE, Math.Min(Chart.Name.Length, Chart.Score.Length));
+            for (int i = 0; i < Rows; i++)
+            {
+                // The place the last saved score took flashes.
+                Color TColor = (i == Chart.MostRecentlyAddedPlace) ? Draw_Flash() : Color.White;
+                int Y = 170 + i * 52;
+                Print_BIG_Shadow1(330, Y, (i + 1) + ".", TColor, Color.Black, 0);
+                Print_BIG_Shadow1(400, Y, Chart.Name[i], TColor, Color.Black, 0);
+                Print_BIG_Shadow1(780, Y, Return_Padded_HighScore(Chart.Score[i]), TColor, Color.Black, 0);
+            }
+        }
+
+        private void Draw_StatScreen()
+        {
+            // Six items, the coins then the five gems, 249 counts each: 6 x 249 = 1494, so all
+            // are complete by 1496, the count Update_StatScreen_Keys takes as "last item shown"
+            // (a press sets it to 1496 at once). 16 counts a tick is about 94 ticks in all.
+            int Ticks = GLOBAL_COUNTER1 - StatScreen_LastTick;
+            StatScreen_LastTick = GLOBAL_COUNTER1;
+            if (Ticks > 0 && G_StatScreen_Counter < 1496) G_StatScreen_Counter = Math.Min(1496, G_StatScreen_Counter + Ticks * 16);
+            G_StatScreen_Item = Math.Min(G_StatScreen_Counter / 249, 5);
+            if (G_StatScreen_Counter >= 1496 && !StatScreen_CuePlayed)
+            {
+                StatScreen_CuePlayed = true;
+                if (SoundBank_Menu != null) SoundBank_Menu.PlayCue("Stat Count complete");
+            }
+
+            Print_VERYBIG_Shadow1(640, 80, "Level Complete", Color.GreenYellow, Color.Black, 1);
+            if (Textures[2] != null)
+            {
+                // The same Pickups icons as the HUD: the coin on row 0, gem i on row 3 + i.
+                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                for (int i = 0; i <= G_StatScreen_Item; i++)
+                {
+                    Rectangle SrcRect = (i == 0) ? new Rectangle(((GLOBAL_COUNTER1 / 5) & 3) * 64, 0, 64, 64)
+                        : new Rectangle(((GLOBAL_COUNTER1 / 3) % 12) * 64, (2 + i) * 64, 64, 64);
+                    spriteBatch.Draw(Textures[2], new Rectangle(470, 170 + i * 70, 56, 56), SrcRect, Color.White);
+                }
+                spriteBatch.End();
+            }
+            for (int i = 0; i <= G_StatScreen_Item; i++)
+            {
+                int Collected = (i == 0) ? MapData.Counter_Coins_Collected : MapData.Counter_Gems_Collected[i - 1];
+                int Total = (i == 0) ? MapData.Counter_Coins_Totals : MapData.Counter_Gems_Totals[i - 1];
+                int Shown = Collected * Math.Min(G_StatScreen_Counter - i * 249, 249) / 249;
+                Color TColor = (i == G_StatScreen_Item && G_StatScreen_Counter < 1496) ? Color.Yellow : Color.White;
+                Print_BIG_Shadow1(550, 180 + i * 70, Shown + " / " + Total, TColor, Color.Black, 0);
+            }
+            Print_BIG_Shadow1(640, 620, "Score " + Return_Padded_Score(), Color.White, Color.Black, 1);
+        }
         // Bloom without a custom effect: render targets and SpriteBatch blend states only.
         // Bloom_Scene holds the game scene (Draw_GameStateCheck binds it before Draw_Game, and it
         // keeps the last scene for the frozen screens); A and B are half-size work targets.
