@@ -88,7 +88,7 @@ namespace AoS.Tests
                 Assert.Equal(10, h.State);
                 Assert.False(h.ExitRequested);
 
-                h.Frames(45);
+                h.Press(Keys.Up);
                 h.Press(Keys.Space);
                 h.Press(Keys.Left);
                 h.Press(Keys.Space);
