@@ -41,11 +41,15 @@ namespace AoS.Tests
             Frames(1);
         }
 
+        private int frame;
+
+        /// <summary>Runs frames; only every 8th is drawn, as drawing under Xvfb is slow.</summary>
         public void Frames(int count)
         {
             for (int i = 0; i < count; i++)
             {
                 pumpEvents.Invoke(platform, null);
+                if (++frame % 8 != 0) Game.SuppressDraw();
                 Game.RunOneFrame();
             }
         }
@@ -100,6 +104,47 @@ namespace AoS.Tests
         }
 
         /// <summary>MonoGame shuts OpenAL down with the game but keeps it marked as started: a restart needs it started again.</summary>
+        /// <summary>Main menu -> start game -> new game (Yes if a save is there) -> the level intro.</summary>
+        public void NewGame()
+        {
+            PassTitle();
+            Press(Keys.Space);
+            Frames(45);
+            while (Data.Menu_Option != 1) Press(Keys.Up);
+            Press(Keys.Space);
+            if (Get<MessageBox>("MessageMode").MessageActive)
+            {
+                Assert.Equal("Start New Game?", Get<MessageBox>("MessageMode").MessageText);
+                Press(Keys.Left);
+                Press(Keys.Space);
+            }
+            RunUntil(() => State == 49, 10);
+        }
+
+        /// <summary>A new game whose intro is for the given level; Space starts it.</summary>
+        public void StartLevel(int level)
+        {
+            NewGame();
+            Player.Level = level;
+            Frames(45);
+            Press(Keys.Space);
+            Assert.Equal(52, State);
+        }
+
+        /// <summary>Puts the player's feet at a map cell's floor, as if walked there.</summary>
+        public void PlacePlayer(int xb, int yb)
+        {
+            Player.Coords = Player.Coords_Previous = new Vector2(xb * 64 + 32, yb * 64 + 63);
+            Player.Velocity = Vector2.Zero;
+        }
+
+        /// <summary>The mouse, through the X server as a player's would be; x, y in the game window.</summary>
+        public void Mouse(int x, int y, string buttons)
+        {
+            Rectangle window = Game.Window.ClientBounds;
+            System.Diagnostics.Process.Start("xdotool", "mousemove " + (window.X + x) + " " + (window.Y + y) + " " + buttons).WaitForExit();
+        }
+
         public void Dispose()
         {
             Game.Dispose();

@@ -15,23 +15,6 @@ namespace AoS.Tests
             h.Press(Keys.Space);
         }
 
-        /// <summary>Main menu -> start game -> new game (answering Yes if a save is there) -> level intro.</summary>
-        private static void NewGame(GameHarness h)
-        {
-            h.PassTitle();
-            Choose(h, 1);
-            h.Frames(45);
-            while (h.Data.Menu_Option != 1) h.Press(Keys.Up);
-            h.Press(Keys.Space);
-            if (h.Get<MessageBox>("MessageMode").MessageActive)
-            {
-                Assert.Equal("Start New Game?", h.Get<MessageBox>("MessageMode").MessageText);
-                h.Press(Keys.Left);
-                h.Press(Keys.Space);
-            }
-            h.RunUntil(() => h.State == 49, 10);
-        }
-
         [Fact]
         public void TitleScreenStartOpensMainMenu()
         {
@@ -103,7 +86,7 @@ namespace AoS.Tests
             File.Delete(SaveFile);
             using (GameHarness h = new GameHarness())
             {
-                NewGame(h);
+                h.NewGame();
                 Assert.Equal(1, h.Player.Level);
                 // a game that has got on: level 3 with a score, saved as the level starts
                 h.Player.Level = 3;
@@ -134,7 +117,7 @@ namespace AoS.Tests
         {
             using (GameHarness h = new GameHarness())
             {
-                NewGame(h);
+                h.NewGame();
                 h.Frames(45);
                 h.Press(Keys.Space);
                 Assert.Equal(52, h.State);

@@ -1,0 +1,149 @@
+using System.IO;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace AoS.Tests
+{
+    /// <summary>Playing the levels: level 1 (grass), level 4 (the bee boss) and the editor.</summary>
+    public class LevelTests
+    {
+        [Fact]
+        public void LevelLoadsWithThePlayerOnItsFloorAtTheStartBlock()
+        {
+            using (GameHarness h = new GameHarness())
+            {
+                h.StartLevel(1);
+                h.Frames(60);
+                Vector2 start = h.Map.GetBlock_SxSy(Vector2.Zero) * 64;
+                Assert.Equal(start.X, h.Player.Coords.X, 1);
+                Assert.Equal(start.Y + 63, h.Player.Coords.Y, 1);
+                Assert.True(h.Player.OnTheGround);
+                Assert.Equal(10, h.Data.Game_Texture_Set);
+                Assert.Equal(20, h.Map.Counter_Coins_Totals);
+                Assert.Equal(new[] { 1, 1, 1, 1, 1 }, h.Map.Counter_Gems_Totals);
+            }
+        }
+
+        [Fact]
+        public void WalkingOverCoinsAndAGemCountsThem()
+        {
+            using (GameHarness h = new GameHarness())
+            {
+                h.StartLevel(1);
+                h.Hold(Keys.Right);
+                h.RunUntil(() => h.Map.Counter_Coins_Collected == 3, 100);
+                Assert.Equal(600, h.Player.Score);
+
+                h.PlacePlayer(32, 12);
+                h.Frames(40);
+                Assert.Equal(1, h.Map.Counter_Gems_Collected[1]);
+                Assert.Equal(0, (h.Map.Item[33, 12] >> 16) & 255);
+                Assert.Equal(600 + 2000, h.Player.Score);
+            }
+        }
+
+        [Fact]
+        public void TheExitLeadsThroughTheStatisticsToTheNextLevelsIntro()
+        {
+            using (GameHarness h = new GameHarness())
+            {
+                h.StartLevel(1);
+                h.PlacePlayer(75, 12);
+                h.Hold(Keys.Right);
+                h.RunUntil(() => h.State == 57, 60);
+                h.Hold();
+                Assert.Equal(2, h.Player.Level);
+                h.RunUntil(() => h.State == 49, 600);
+                h.Frames(45);
+                h.Press(Keys.Space);
+                Assert.Equal(52, h.State);
+                Assert.Equal(10, h.Data.Game_Texture_Set);
+                Assert.Equal(20, h.Map.Counter_Coins_Totals);
+                Assert.Equal(0, h.Map.Counter_Coins_Collected);
+            }
+        }
+
+        [Fact]
+        public void TheSpikeTakesTheLastLifeAndTheGameIsOver()
+        {
+            using (GameHarness h = new GameHarness())
+            {
+                h.StartLevel(1);
+                h.Player.Lives = 1;
+                h.Player.Lives_NRG = 10;
+                h.PlacePlayer(35, 12);
+                h.RunUntil(() => h.Player.Lives_NRG < 1, 100);
+                // the player is invincible for a while after the level starts; then the life goes
+                h.RunUntil(() => h.State == 59, 400);
+                Assert.Equal(0, h.Player.Lives);
+            }
+        }
+
+        [Fact]
+        public void KillingTheBeeBossOpensTheExitAtTheRestorePoint()
+        {
+            using (GameHarness h = new GameHarness())
+            {
+                h.StartLevel(4);
+                h.PlacePlayer(72, 12);
+                h.RunUntil(() => System.Array.Exists(h.Peeps.Data, p => p.IsActive && p.Type == 250), 10);
+                Peeps.A_Peep boss = System.Array.Find(h.Peeps.Data, p => p.IsActive && p.Type == 250);
+                Assert.Equal(3500, boss.HitPoints);
+                Vector2 restore = h.Player.Coords_RESTORE_POINT / 64;
+
+                boss.GettingHit = 3500;
+                h.Frames(1);
+                Assert.False(boss.IsActive);
+                Assert.Equal(89, h.Map.Item[(int)restore.X, (int)restore.Y] & 255);
+                Assert.Equal(0, (h.Map.Item[77, 6] >> 24) & 255);
+
+                h.Player.Coords = h.Player.Coords_RESTORE_POINT;
+                h.RunUntil(() => h.State == 57, 10);
+            }
+        }
+
+        [Fact]
+        public void TheEditorSavesAPlacedBlockAndLoadsItBack()
+        {
+            string level = Path.Combine("Content", "LevelData", "Level_20.map");
+            using (GameHarness h = new GameHarness())
+            {
+                h.StartLevel(1);
+                h.Press(Keys.F8);
+                Assert.Equal(10, h.Data.EDITOR_MODE);
+                // working level 20, so the shipped levels stay as they are
+                for (int i = 0; i < 20; i++) h.Press(Keys.PageUp);
+                h.Press(Keys.L);
+                Assert.Equal(20, h.Player.Level);
+                h.Press(Keys.D2);
+
+                h.Mouse(300, 300, "mousedown 1");
+                h.Frames(3);
+                h.Mouse(300, 300, "mouseup 1");
+                h.Frames(3);
+                int xb = (h.Map.Map_X_Coord + 300) / 64, yb = (h.Map.Map_Y_Coord + 300) / 64;
+                Assert.Equal(50, h.Map.Item[xb, yb] & 255);
+
+                h.Hold(Keys.LeftShift, Keys.F2);
+                h.Frames(2);
+                h.Hold();
+                Assert.True(File.Exists(level));
+
+                h.Mouse(300, 300, "mousedown 3");
+                h.Frames(3);
+                h.Mouse(300, 300, "mouseup 3");
+                h.Frames(3);
+                Assert.Equal(0, h.Map.Item[xb, yb]);
+
+                h.Hold(Keys.LeftShift, Keys.F1);
+                h.Frames(2);
+                h.Hold();
+                Assert.Equal("LEVEL LOADED", h.Data.Editor_Text_Statement);
+                Assert.Equal(50, h.Map.Item[xb, yb] & 255);
+            }
+            File.Delete(level);
+            File.Delete(Path.Combine("Content", "LevelData", "BlockData_20.map"));
+        }
+    }
+}
