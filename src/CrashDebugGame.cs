@@ -28,7 +28,8 @@ namespace AoS
             graphics.PreferredBackBufferWidth = 1280;
             graphics.PreferredBackBufferHeight = 720;
             graphics.IsFullScreen = false;
-            graphics.PreferMultiSampling = true;
+            // MonoGame, unlike XNA, does not fall back when no multisampled display is available.
+            graphics.PreferMultiSampling = false;
             graphics.ApplyChanges();
         }
 
@@ -53,7 +54,8 @@ namespace AoS
         protected override void Draw(GameTime gameTime)
         {
             GraphicsDevice.Clear(Color.Black);
-            spriteBatch.Begin();
+            // XNA 3.1's Begin() blended without premultiplied alpha, as the font is built.
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
 
             spriteBatch.DrawString(font, "**** CRASH LOG ****", new Vector2(100, 100), Color.White);
             spriteBatch.DrawString(font, "Press Back to Exit", new Vector2(100, 120), Color.White);

@@ -19,6 +19,10 @@ namespace AoS
             }
             catch (Exception exception)
             {
+                // MonoGame deletes a disposed game's GL context in the next game's first frame,
+                // after the SDL session that made it has ended; it is dropped here instead.
+                ((System.Collections.IList)typeof(Microsoft.Xna.Framework.Graphics.GraphicsDevice).GetField("_disposeContexts",
+                    System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
                 using (CrashDebugGame crashDebug = new CrashDebugGame(exception))
                 {
                     crashDebug.Run();

@@ -23,6 +23,7 @@ namespace AoS.Tests
         private readonly object platform;
 
         public static string Storage { get; private set; }
+        public static string Output { get { return AppContext.BaseDirectory; } }
 
         static GameHarness()
         {
@@ -103,7 +104,6 @@ namespace AoS.Tests
             Frames(45);
         }
 
-        /// <summary>MonoGame shuts OpenAL down with the game but keeps it marked as started: a restart needs it started again.</summary>
         /// <summary>Main menu -> start game -> new game (Yes if a save is there) -> the level intro.</summary>
         public void NewGame()
         {
@@ -148,6 +148,12 @@ namespace AoS.Tests
         public void Dispose()
         {
             Game.Dispose();
+            RestartAudio();
+        }
+
+        /// <summary>MonoGame shuts OpenAL down with a game but keeps it marked as started: the next game needs it started again.</summary>
+        public static void RestartAudio()
+        {
             typeof(Microsoft.Xna.Framework.Audio.SoundEffect).GetField("_systemState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
         }
     }

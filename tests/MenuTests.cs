@@ -143,5 +143,26 @@ namespace AoS.Tests
                 Assert.Equal(20000, table.Score[3]);
             }
         }
+    
+        [Fact]
+        public void AMissingContentFileEndsOnTheCrashScreen()
+        {
+            string texture = Path.Combine(GameHarness.Output, "Content", "Textures", "BossICE.xnb");
+            File.Move(texture, texture + ".away");
+            System.Exception thrown = null;
+            try
+            {
+                using (Game1 game = new Game1()) game.RunOneFrame();
+            }
+            catch (System.Exception e) { thrown = e; }
+            finally { File.Move(texture + ".away", texture); }
+            Assert.Contains("BossICE", thrown.Message);
+            using (CrashDebugGame crash = new CrashDebugGame(thrown))
+            {
+                crash.RunOneFrame();
+                crash.RunOneFrame();
+            }
+            GameHarness.RestartAudio();
+        }
     }
 }
