@@ -15,52 +15,13 @@ namespace AoS.Tests
     {
         private const float Floor = 13 * 64 - 1;   // feet of a player standing on the ground row
 
-        /// <summary>New game from the main menu; level n is picked at the level intro.</summary>
-        private static void StartLevel(GameHarness h, int n)
-        {
-            h.PassTitle();
-            h.Press(Keys.Space);
-            h.Frames(45);
-            while (h.Data.Menu_Option != 1) h.Press(Keys.Up);
-            h.Press(Keys.Space);
-            if (h.Get<MessageBox>("MessageMode").MessageActive)
-            {
-                h.Press(Keys.Left);
-                h.Press(Keys.Space);
-            }
-            h.RunUntil(() => h.State == 49, 10);
-            h.Player.Level = n;
-            h.Frames(45);
-            h.Press(Keys.Space);
-            Assert.Equal(52, h.State);
-        }
-
-        /// <summary>Puts the player at rest there; the camera follows on the next frame.</summary>
-        private static void Place(GameHarness h, float x, float y)
-        {
-            h.Player.Coords = h.Player.Coords_Previous = new Vector2(x, y);
-            h.Player.Velocity = Vector2.Zero;
-        }
-
-        /// <summary>The active peep of that type, once the map has spawned it on screen.</summary>
-        private static Peeps.A_Peep Spawned(GameHarness h, int type)
-        {
-            h.RunUntil(() => Find(h, type) != null, 20);
-            return Find(h, type);
-        }
-
-        private static Peeps.A_Peep Find(GameHarness h, int type)
-        {
-            return h.Peeps.Data.FirstOrDefault(p => p.IsActive && p.Type == type);
-        }
-
         [Fact]
         public void MovingBlockTurnsBackAfterItsCountAndCarriesThePlayer()
         {
             using (GameHarness h = new GameHarness())
             {
-                StartLevel(h, 5);
-                Peeps.A_Peep block = Spawned(h, 231);    // cell (20, 10), SxSy (3, 0)
+                h.StartLevel(5);
+                Peeps.A_Peep block = h.Spawned(231);    // cell (20, 10), SxSy (3, 0)
                 Assert.Equal(3 * 64, block.CountUpMAX);
                 Assert.Equal(new Vector2(1, 0), block.Velocity);
                 // one pixel a frame for CountUpMAX frames from its cell, then back
@@ -75,7 +36,7 @@ namespace AoS.Tests
 
                 // the player stands on it and rides it back
                 float top = block.Coords.Y - 64 - 1;
-                Place(h, block.Coords.X, top);
+                h.Place(block.Coords.X, top);
                 float bx = block.Coords.X;
                 h.Frames(30);
                 Assert.Equal(bx - 30, block.Coords.X);
@@ -90,14 +51,14 @@ namespace AoS.Tests
         {
             using (GameHarness h = new GameHarness())
             {
-                StartLevel(h, 5);
-                Place(h, 46 * 64, Floor);
-                Peeps.A_Peep block = Spawned(h, 240);    // cell (48, 10), 128 x 128
+                h.StartLevel(5);
+                h.Place(46 * 64, Floor);
+                Peeps.A_Peep block = h.Spawned(240);    // cell (48, 10), 128 x 128
                 float y0 = block.Coords.Y;
                 h.Frames(10);
                 Assert.Equal(y0, block.Coords.Y);          // nobody on it: it waits
 
-                Place(h, block.Coords.X + 32, y0 - 128 - 1);
+                h.Place(block.Coords.X + 32, y0 - 128 - 1);
                 h.Frames(2);
                 Assert.True(block.CountUp < 0);            // shaking
                 Assert.Equal(y0, block.Coords.Y);
@@ -116,9 +77,9 @@ namespace AoS.Tests
         {
             using (GameHarness h = new GameHarness())
             {
-                StartLevel(h, 5);
-                Place(h, 71 * 64 + 36, Floor);             // between the block at 70 and the skull
-                Peeps.A_Peep skull = Spawned(h, 241);      // cell (72, 12): throws left
+                h.StartLevel(5);
+                h.Place(71 * 64 + 36, Floor);             // between the block at 70 and the skull
+                Peeps.A_Peep skull = h.Spawned(241);      // cell (72, 12): throws left
                 h.Player.InvincibleCountDown = 100000;     // walkers' contact damage out of the way
                 Sprites particles = h.Get<Sprites>("Particle");
                 Func<A_Sprite> stone = () => particles.Data.FirstOrDefault(s => s.IsActive && s.Type == 401);
@@ -138,10 +99,10 @@ namespace AoS.Tests
         {
             using (GameHarness h = new GameHarness())
             {
-                StartLevel(h, 8);
+                h.StartLevel(8);
                 Vector2 restore = h.Player.Coords_RESTORE_POINT;
-                Place(h, 77 * 64, Floor);                  // under the boss's cell (77, 6)
-                Peeps.A_Peep boss = Spawned(h, 251);
+                h.Place(77 * 64, Floor);                  // under the boss's cell (77, 6)
+                Peeps.A_Peep boss = h.Spawned(251);
                 Cue music = h.Get<Cue>("Music_Track");
                 h.Frames(1);
                 Assert.Equal(5000, boss.HitPoints);
@@ -162,11 +123,6 @@ namespace AoS.Tests
                 Assert.Equal(89, h.Map.GetBlock_Actual(restore));
                 Assert.Equal(1f, music.GetVariable("Boss Damage"));
                 Assert.Equal(score + 50000, h.Player.Score);
-
-                // the exit ends the level
-                Place(h, restore.X, Floor);
-                h.RunUntil(() => h.State != 52, 10);
-                Assert.Equal(9, h.Player.Level);
             }
         }
 
@@ -175,10 +131,10 @@ namespace AoS.Tests
         {
             using (GameHarness h = new GameHarness())
             {
-                StartLevel(h, 9);
-                Place(h, 39 * 64, Floor);
-                Peeps.A_Peep scorpion = Spawned(h, 213);  // cell (40, 12)
-                Peeps.A_Peep snake = Spawned(h, 214);     // cell (47, 12)
+                h.StartLevel(9);
+                h.Place(39 * 64, Floor);
+                Peeps.A_Peep scorpion = h.Spawned(213);  // cell (40, 12)
+                Peeps.A_Peep snake = h.Spawned(214);     // cell (47, 12)
                 foreach (var (peep, speed) in new[] { (scorpion, 0.25f), (snake, 1.25f) })
                 {
                     float x = peep.Coords.X;

@@ -134,8 +134,26 @@ namespace AoS.Tests
         /// <summary>Puts the player's feet at a map cell's floor, as if walked there.</summary>
         public void PlacePlayer(int xb, int yb)
         {
-            Player.Coords = Player.Coords_Previous = new Vector2(xb * 64 + 32, yb * 64 + 63);
+            Place(xb * 64 + 32, yb * 64 + 63);
+        }
+
+        /// <summary>Puts the player at rest there; the camera follows on the next frame.</summary>
+        public void Place(float x, float y)
+        {
+            Player.Coords = Player.Coords_Previous = new Vector2(x, y);
             Player.Velocity = Vector2.Zero;
+        }
+
+        /// <summary>The active peep of that type, once the map has spawned it on screen.</summary>
+        internal Peeps.A_Peep Spawned(int type)
+        {
+            RunUntil(() => Find(type) != null, 20);
+            return Find(type);
+        }
+
+        internal Peeps.A_Peep Find(int type)
+        {
+            return Array.Find(Peeps.Data, p => p.IsActive && p.Type == type);
         }
 
         /// <summary>The mouse, through the X server as a player's would be; x, y in the game window.</summary>

@@ -87,8 +87,7 @@ namespace AoS.Tests
             {
                 h.StartLevel(4);
                 h.PlacePlayer(72, 12);
-                h.RunUntil(() => System.Array.Exists(h.Peeps.Data, p => p.IsActive && p.Type == 250), 10);
-                Peeps.A_Peep boss = System.Array.Find(h.Peeps.Data, p => p.IsActive && p.Type == 250);
+                Peeps.A_Peep boss = h.Spawned(250);
                 Assert.Equal(3500, boss.HitPoints);
                 Vector2 restore = h.Player.Coords_RESTORE_POINT / 64;
 
