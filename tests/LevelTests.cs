@@ -65,16 +65,26 @@ namespace AoS.Tests
         }
 
         [Fact]
-        public void TheSpikeTakesTheLastLifeAndTheGameIsOver()
+        public void SpikesTakeALifeThenTheLastOneAndTheGameIsOver()
         {
             using (GameHarness h = new GameHarness())
             {
                 h.StartLevel(1);
-                h.Player.Lives = 1;
+                h.Player.Lives = 2;
                 h.Player.Lives_NRG = 10;
                 h.PlacePlayer(35, 12);
                 h.RunUntil(() => h.Player.Lives_NRG < 1, 100);
-                // the player is invincible for a while after the level starts; then the life goes
+                // the player is invincible for a while after a start; then the life goes
+                h.RunUntil(() => h.State == 58, 400);
+                Assert.Equal(1, h.Player.Lives);
+                Assert.Equal(100, h.Player.Lives_NRG);
+                h.Frames(45);
+                h.Press(Keys.Space);
+                Assert.Equal(52, h.State);
+                Assert.Equal(h.Player.Coords_RESTORE_POINT.X, h.Player.Coords.X, 8.0);
+
+                h.Player.Lives_NRG = 10;
+                h.PlacePlayer(35, 12);
                 h.RunUntil(() => h.State == 59, 400);
                 Assert.Equal(0, h.Player.Lives);
             }
@@ -96,9 +106,6 @@ namespace AoS.Tests
                 Assert.False(boss.IsActive);
                 Assert.Equal(89, h.Map.Item[(int)restore.X, (int)restore.Y] & 255);
                 Assert.Equal(0, (h.Map.Item[77, 6] >> 24) & 255);
-
-                h.Player.Coords = h.Player.Coords_RESTORE_POINT;
-                h.RunUntil(() => h.State == 57, 10);
             }
         }
 
@@ -143,6 +150,70 @@ namespace AoS.Tests
             }
             File.Delete(level);
             File.Delete(Path.Combine("Content", "LevelData", "BlockData_20.map"));
+        }
+            [Fact]
+        public void EachPauseOptionWorks()
+        {
+            using (GameHarness h = new GameHarness())
+            {
+                h.StartLevel(1);
+                h.Press(Keys.P);
+                Assert.Equal(54, h.State);
+                h.Frames(45);
+                h.Press(Keys.Down);
+                h.Press(Keys.Space);
+                Assert.False(h.Data.Menu_MusicOn);
+                h.Press(Keys.Down);
+                h.Press(Keys.Space);
+                Assert.Equal(13, h.State);
+                h.Frames(45);
+                h.Press(Keys.Space);
+                Assert.Equal(54, h.State);
+                h.Frames(45);
+                h.Press(Keys.Up);
+                h.Press(Keys.Space);
+                Assert.Equal(27, h.State);
+                h.Frames(45);
+                h.Press(Keys.Space);
+                Assert.Equal(54, h.State);
+                h.Frames(45);
+                h.Press(Keys.Space);
+                Assert.Equal(52, h.State);
+                h.Press(Keys.P);
+                h.Frames(45);
+                h.Press(Keys.Up);
+                h.Press(Keys.Space);
+                h.Frames(45);
+                h.Press(Keys.Down);
+                h.Press(Keys.Space);
+                Assert.Equal(10, h.State);
+            }
+        }
+
+        [Fact]
+        public void ThreeSeaSnakesOpenTheLastExitAndTheGameIsComplete()
+        {
+            using (GameHarness h = new GameHarness())
+            {
+                h.StartLevel(16);
+                Vector2 restore = h.Player.Coords_RESTORE_POINT;
+                foreach (int x in new[] { 76, 90, 104 })
+                {
+                    h.PlacePlayer(x, 12);
+                    Peeps.A_Peep snake = h.Spawned(253);
+                    snake.GettingHit = snake.HitPoints;
+                    h.Frames(1);
+                    Assert.False(snake.IsActive);
+                }
+                Assert.Equal(89, h.Map.GetBlock_Actual(restore));
+                h.Place(restore.X, restore.Y + 63);
+                h.RunUntil(() => h.State == 57, 10);
+                Assert.Equal(17, h.Player.Level);
+                h.RunUntil(() => h.State == 60, 600);
+                h.Frames(45);
+                h.Press(Keys.Space);
+                Assert.Equal(10, h.State);
+            }
         }
     }
 }
