@@ -529,15 +529,7 @@ namespace AoS
 
         private void Print_Text(SpriteFont Font, int x, int y, string text, Color c, Color shadow, int ShadowStyle, int align)
         {
-            if (Font == null || string.IsNullOrEmpty(text)) return;
-            // DrawString and MeasureString throw on a character the font lacks unless the font
-            // has a default character, so such characters (gamer tags, loaded names) are dropped.
-            if (Font.DefaultCharacter == null)
-            {
-                System.Text.StringBuilder Safe = new System.Text.StringBuilder(text.Length);
-                foreach (char Ch in text) if (Ch == '\n' || Font.Characters.Contains(Ch)) Safe.Append(Ch);
-                text = Safe.ToString();
-            }
+            if (string.IsNullOrEmpty(text)) return;
             Vector2 Pos = new Vector2(x, y);
             if (align != 0) Pos.X -= (float)Math.Floor(Font.MeasureString(text).X / 2);
 
@@ -714,7 +706,7 @@ namespace AoS
         private void Draw_Screen_Image(int Slot)
         {
             // Full-screen picture; slots LoadContent leaves null are skipped.
-            if (Slot < 0 || Slot >= Textures.Length || Textures[Slot] == null) return;
+            if (Textures[Slot] == null) return;
             spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
             spriteBatch.Draw(Textures[Slot], new Rectangle(0, 0, 1280, 720), Color.White);
             spriteBatch.End();
@@ -758,9 +750,7 @@ namespace AoS
         {
             Print_VERYBIG_Shadow1(640, 70, "High Scores", Color.GreenYellow, Color.Black, 1);
             HighScoresTable Chart = HighScoreChart;
-            if (Chart == null || Chart.Name == null || Chart.Score == null) return;
-            int Rows = Math.Min(HighScoresTable.MAX_LIST_SIZE, Math.Min(Chart.Name.Length, Chart.Score.Length));
-            for (int i = 0; i < Rows; i++)
+            for (int i = 0; i < HighScoresTable.MAX_LIST_SIZE; i++)
             {
                 // The place the last saved score took flashes.
                 Color TColor = (i == Chart.MostRecentlyAddedPlace) ? Draw_Flash() : Color.White;
@@ -783,7 +773,7 @@ namespace AoS
             if (G_StatScreen_Counter >= 1496 && !StatScreen_CuePlayed)
             {
                 StatScreen_CuePlayed = true;
-                if (SoundBank_Menu != null) SoundBank_Menu.PlayCue("Stat Count complete");
+                SoundBank_Menu.PlayCue("Stat Count complete");
             }
 
             Print_VERYBIG_Shadow1(640, 80, "Level Complete", Color.GreenYellow, Color.Black, 1);
