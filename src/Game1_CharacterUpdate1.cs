@@ -893,7 +893,6 @@ namespace AoS
         void Update_Character_Skull_LeftandRight(int c, bool b)
         {
             int Period = 120;
-            Vector2 Stone;
 
             // The throw period is the cell's CountUpMAX (SxSy length x 64 frames), or 120 frames
             // for a cell with no SxSy.
@@ -924,20 +923,7 @@ namespace AoS
                     // from the edge of its cell at 3 a frame for up to 200 frames. The stone
                     // flies level one pixel above the skull's floor, where a standing player's
                     // feet are, since it only hurts within 16 pixels of them.
-                    if (b)
-                    {
-                        Stone = PeepsData.Data[c].Coords + new Vector2(-32, -1);
-                        Particle.Add(401, GameData.Game_Texture_Set, Stone, new Vector2(0, 0), new Vector2(-3, 0), 1.0f, 0, 200);
-                    }
-                    else
-                    {
-                        Stone = PeepsData.Data[c].Coords + new Vector2(32, -1);
-                        Particle.Add(402, GameData.Game_Texture_Set, Stone, new Vector2(0, 0), new Vector2(3, 0), 1.0f, 0, 200);
-                    }
-
-                    // The flash is drawn centred half its size left of and its full size above
-                    // its coordinates, so this centres it on the stone. Its CountDown is its alpha.
-                    Particle.Add(405, 0, Stone + new Vector2(32, 32), new Vector2(0, 0), new Vector2(0, 0), 1.0f, 0, 128);
+                    Throw_Stone(PeepsData.Data[c].Coords + new Vector2(b ? -32 : 32, -1), b, 200);
 
                     Play_Enemies_Sound(c, "Spike Ball");
                 }
@@ -958,6 +944,19 @@ namespace AoS
                 }
                 PeepsData.Data[c].GettingHit = 0;
             }
+        }
+
+
+
+        /// <summary>
+        /// A 401 stone to the left or a 402 to the right at 3 a frame, with its 405 flash. The
+        /// flash is drawn centred half its size left of and its full size above its coordinates,
+        /// so this centres it on the stone; its CountDown is its alpha.
+        /// </summary>
+        void Throw_Stone(Vector2 Stone, bool Left, int Life)
+        {
+            Particle.Add(Left ? 401 : 402, GameData.Game_Texture_Set, Stone, new Vector2(0, 0), new Vector2(Left ? -3 : 3, 0), 1.0f, 0, Life);
+            Particle.Add(405, 0, Stone + new Vector2(32, 32), new Vector2(0, 0), new Vector2(0, 0), 1.0f, 0, 128);
         }
 
 
@@ -998,15 +997,7 @@ namespace AoS
                     Math.Abs(PlayerData.Coords.X - Coords.X) < 640 &
                     Math.Abs(PlayerData.Coords.Y - Coords.Y) < 320)
                 {
-                    if (PlayerData.Coords.X < Coords.X)
-                    {
-                        Particle.Add(401, GameData.Game_Texture_Set, Stone, new Vector2(0, 0), new Vector2(-3, 0), 1.0f, 0, 250);
-                    }
-                    else
-                    {
-                        Particle.Add(402, GameData.Game_Texture_Set, Stone, new Vector2(0, 0), new Vector2(3, 0), 1.0f, 0, 250);
-                    }
-                    Particle.Add(405, 0, Stone + new Vector2(32, 32), new Vector2(0, 0), new Vector2(0, 0), 1.0f, 0, 128);
+                    Throw_Stone(Stone, PlayerData.Coords.X < Coords.X, 250);
                 }
             }
 
