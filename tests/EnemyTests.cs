@@ -95,34 +95,45 @@ namespace AoS.Tests
         }
 
         [Fact]
-        public void IceBossTakesHitsAndOpensTheExitWhenItDies()
+        public void TheArenasSuppliesBeatTheIceBossAndItsExitLeadsOn()
         {
             using (GameHarness h = new GameHarness())
             {
                 h.StartLevel(8);
-                Vector2 restore = h.Player.Coords_RESTORE_POINT;
-                h.Place(77 * 64, Floor);                  // under the boss's cell (77, 6)
+                h.EnterArena();
                 Peeps.A_Peep boss = h.Spawned(251);
                 Cue music = h.Get<Cue>("Music_Track");
                 h.Frames(1);
                 Assert.Equal(5000, boss.HitPoints);
                 Assert.Equal(0f, music.GetVariable("Boss Damage"));
-
-                boss.GettingHit = 1000;                    // as Check_Flames_On_Baddies sets it
-                h.Frames(1);
-                Assert.Equal(4000, boss.HitPoints);
-                Assert.Equal(0, boss.GettingHit);
-                Assert.Equal(0.2f, music.GetVariable("Boss Damage"), 3);
-                Assert.True(boss.IsActive);
-                Assert.NotEqual(89, h.Map.GetBlock_Actual(restore));
-
                 int score = h.Player.Score;
-                boss.GettingHit = 4000;
-                h.Frames(1);
+
+                // the damage it has taken shows in the music, as Check_Flames_On_Baddies hits it
+                h.FightBosses(251, 6000, () => Assert.Equal(1 - Math.Max(boss.HitPoints, 0) / 5000f, music.GetVariable("Boss Damage"), 3));
                 Assert.False(boss.IsActive);
-                Assert.Equal(89, h.Map.GetBlock_Actual(restore));
                 Assert.Equal(1f, music.GetVariable("Boss Damage"));
-                Assert.Equal(score + 50000, h.Player.Score);
+                Assert.True(h.Player.Score >= score + 50000);
+                h.LeaveByTheExit();
+                Assert.Equal(9, h.Player.Level);
+            }
+        }
+
+        [Fact]
+        public void TheArenasTntBeatsTheSpiderOnItsShelfAndItsExitLeadsOn()
+        {
+            using (GameHarness h = new GameHarness())
+            {
+                h.StartLevel(12);
+                h.EnterArena();
+                Peeps.A_Peep boss = h.Spawned(252);
+                Assert.Equal(5000, boss.HitPoints);
+                int score = h.Player.Score;
+
+                h.FightBosses(252, 12000);
+                Assert.False(boss.IsActive);
+                Assert.True(h.Player.Score >= score + 50000);
+                h.LeaveByTheExit();
+                Assert.Equal(13, h.Player.Level);
             }
         }
 

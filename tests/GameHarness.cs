@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -43,6 +44,7 @@ namespace AoS.Tests
         }
 
         private int frame;
+        private int drawEvery = 8;
 
         /// <summary>Runs frames; only every 8th is drawn, as drawing under Xvfb is slow.</summary>
         public void Frames(int count)
@@ -50,7 +52,7 @@ namespace AoS.Tests
             for (int i = 0; i < count; i++)
             {
                 pumpEvents.Invoke(platform, null);
-                if (++frame % 8 != 0) Game.SuppressDraw();
+                if (++frame % drawEvery != 0) Game.SuppressDraw();
                 Game.RunOneFrame();
             }
         }
@@ -154,6 +156,85 @@ namespace AoS.Tests
         internal Peeps.A_Peep Find(int type)
         {
             return Array.Find(Peeps.Data, p => p.IsActive && p.Type == type);
+        }
+
+        /// <summary>Walks in from the boss arena's door cell, over its gem (the restore point), till the boss is on screen.</summary>
+        public void EnterArena()
+        {
+            PlacePlayer(61, 12);
+            Hold(Keys.Right);
+            RunUntil(() => Map.Counter_Gems_Collected[4] == 1, 60);
+            RunUntil(() => Player.Coords.X > 71 * 64, 150);
+            Hold();
+            Assert.Equal(62, (int)Player.Coords_RESTORE_POINT.X / 64);
+        }
+
+        /// <summary>The exit a dead boss leaves at the restore point: walked into, it ends the level.</summary>
+        public void LeaveByTheExit()
+        {
+            Vector2 restore = Player.Coords_RESTORE_POINT;
+            Assert.Equal(89, Map.GetBlock_Actual(restore));
+            PlacePlayer((int)restore.X / 64, (int)restore.Y / 64);
+            RunUntil(() => State == 57, 10);
+        }
+
+        /// <summary>
+        /// Fights the bosses of that type from the floor row 12 as a player would, with what the
+        /// arena holds: one explosive at a time, staying by the boss till it goes off; when the
+        /// nearest boss is within reach above, a TNT dropped under it or, with no TNT left, a
+        /// grenade thrown at it from 320 to its side (Space let go the frame before, as a throw
+        /// needs), and Space held to fire between. With nothing left to throw it collects the
+        /// nearest TNT and grenades in the row, up to four, and below half its energy the nearest
+        /// energy. Done when the map holds no such boss; fails after limit frames. Every 64th
+        /// frame is drawn.
+        /// </summary>
+        public void FightBosses(int type, int limit, Action everyFrame = null)
+        {
+            Sprites particles = Get<Sprites>("Particle");
+            bool collecting = false;
+            drawEvery = 64;
+            for (int f = 0; f < limit; f++)
+            {
+                everyFrame?.Invoke();
+                float? cell = Nearest(item => (item >> 24 & 255) == type - 200, 1, 17);
+                if (cell == null) { drawEvery = 8; Hold(); return; }
+                Peeps.A_Peep boss = Peeps.Data.Where(p => p.IsActive && p.Type == type).OrderBy(p => Math.Abs(p.Coords.X - Player.Coords.X)).FirstOrDefault();
+                float target = boss != null ? boss.Coords.X : cell.Value;
+                bool live = particles.Data.Any(p => p.IsActive && p.Type == 10);
+                bool tnt = Player.Amount_TNT > 0;
+                int side = target - 320 > 61 * 64 + 32 ? -1 : 1;
+                if (!tnt && !live) target += side * 320;
+                int armed = Player.Amount_TNT + Player.Amount_Grenades;
+                float? supply = Nearest(item => (item >> 16 & 255) == 17 || (item >> 16 & 255) == 18, 12, 12);
+                collecting = supply != null && (armed == 0 || collecting && armed < 4);
+                float? fetch = (Player.Lives_NRG < 50 ? Nearest(item => (item >> 16 & 255) == 32, 12, 12) : null) ?? (collecting ? supply : null);
+                if (fetch != null) target = fetch.Value;
+
+                List<Keys> held = new List<Keys>();
+                if (target > Player.Coords.X + 32) held.Add(Keys.Right);
+                if (target < Player.Coords.X - 32) held.Add(Keys.Left);
+                if (fetch == null && armed > 0 && boss != null && Math.Abs(target - Player.Coords.X) < 64 &&
+                    Player.Coords.Y - boss.Coords.Y < 340 && f % 20 == 1 && !live)
+                {
+                    held = new List<Keys> { tnt ? Keys.D2 : Keys.D3 };
+                    if (!tnt) held.Add(side < 0 ? Keys.Right : Keys.Left);   // faces the boss
+                }
+                else if (f % 20 != 0) held.Add(Keys.Space);
+                Hold(held.ToArray());
+                Frames(1);
+            }
+            Assert.Fail("the bosses " + type + " still live after " + limit + " frames; state " + State + ", energy " + Player.Lives_NRG);
+        }
+
+        /// <summary>The x of the middle of the map cell nearest the player, from column 61 on, whose item holds.</summary>
+        private float? Nearest(Func<long, bool> holds, int fromRow, int toRow)
+        {
+            float? best = null;
+            for (int x = 61; x < 199; x++)
+                for (int y = fromRow; y <= toRow; y++)
+                    if (holds(Map.Item[x, y]) && (best == null || Math.Abs(x * 64 + 32 - Player.Coords.X) < Math.Abs(best.Value - Player.Coords.X)))
+                        best = x * 64 + 32;
+            return best;
         }
 
         /// <summary>The mouse, through the X server as a player's would be; x, y in the game window.</summary>

@@ -91,21 +91,21 @@ namespace AoS.Tests
         }
 
         [Fact]
-        public void KillingTheBeeBossOpensTheExitAtTheRestorePoint()
+        public void TheArenasSuppliesBeatTheBeeBossAndItsExitLeadsOn()
         {
             using (GameHarness h = new GameHarness())
             {
                 h.StartLevel(4);
-                h.PlacePlayer(72, 12);
+                h.EnterArena();
                 Peeps.A_Peep boss = h.Spawned(250);
                 Assert.Equal(3500, boss.HitPoints);
-                Vector2 restore = h.Player.Coords_RESTORE_POINT / 64;
+                int score = h.Player.Score;
 
-                boss.GettingHit = 3500;
-                h.Frames(1);
+                h.FightBosses(250, 6000);
                 Assert.False(boss.IsActive);
-                Assert.Equal(89, h.Map.Item[(int)restore.X, (int)restore.Y] & 255);
-                Assert.Equal(0, (h.Map.Item[77, 6] >> 24) & 255);
+                Assert.True(h.Player.Score >= score + 25000);
+                h.LeaveByTheExit();
+                Assert.Equal(5, h.Player.Level);
             }
         }
 
@@ -191,23 +191,18 @@ namespace AoS.Tests
         }
 
         [Fact]
-        public void ThreeSeaSnakesOpenTheLastExitAndTheGameIsComplete()
+        public void TheArenasSuppliesBeatTheThreeSeaSnakesAndTheGameIsComplete()
         {
             using (GameHarness h = new GameHarness())
             {
                 h.StartLevel(16);
-                Vector2 restore = h.Player.Coords_RESTORE_POINT;
-                foreach (int x in new[] { 76, 90, 104 })
-                {
-                    h.PlacePlayer(x, 12);
-                    Peeps.A_Peep snake = h.Spawned(253);
-                    snake.GettingHit = snake.HitPoints;
-                    h.Frames(1);
-                    Assert.False(snake.IsActive);
-                }
-                Assert.Equal(89, h.Map.GetBlock_Actual(restore));
-                h.Place(restore.X, restore.Y + 63);
-                h.RunUntil(() => h.State == 57, 10);
+                h.EnterArena();
+                int score = h.Player.Score;
+
+                h.FightBosses(253, 8000);
+                Assert.Equal(3, h.Peeps.Current_Number_Of_BossesKILLED);
+                Assert.True(h.Player.Score >= score + 3 * 15000);
+                h.LeaveByTheExit();
                 Assert.Equal(17, h.Player.Level);
                 h.RunUntil(() => h.State == 60, 600);
                 h.Frames(45);

@@ -34,10 +34,23 @@ A = G - 1                       # the air row on the ground: feet stand at G*64-
 START = (3, A)
 DOOR_X, SWITCH_X = 60, 57
 
+T, GR, FG, F, E = TNT, GRENADE, FLAMEGUN, FUEL, ENERGY
+SUPPLIES = {  # boss: (first column, what the floor row holds from there)
+    50: [(63, [E, FG, T, T, T, T, T, GR]), (83, [GR, GR, T, T, T, T, F, E])],
+    51: [(63, [E, E, FG, T, T, T, T, T, GR]), (88, [GR, T, T, T, T, T, F, E, E])],
+    52: [(63, [E, FG] + [T] * 6), (87, [T] * 14)],
+    53: [(63, [E, FG, T, T, T]), (77, [T, T, T, GR, E]), (91, [T, T, T, GR, F]),
+         (105, [T, T, T, GR, GR, E])],
+}
+# Hit points, and the damage a TNT did to each boss in the boss tests' fights (tests/GameHarness.cs
+# FightBosses, which throws TNT first): the hit points over the TNT used, 4 fights each. The check
+# wants the arena's TNT worth twice the hit points; grenades, fuel and energy come on top.
+BOSS_HP_TNT = {50: (3500, 850), 51: (5000, 1250), 52: (5000, 600), 53: (3 * 2000, 1000)}
+
 WORLDS = [  # texture set, weather, ground walkers, fliers, stationary suns, water peeps, decor, boss
     dict(ts=0, wx=0, walk=[1, 2, 6], fly=[4, 5], high=[], wet=[3], deco=[], boss=50, w=92),
-    dict(ts=1, wx=1, walk=[8, 9], fly=[], high=[12], wet=[], deco=[], boss=51, w=92),
-    dict(ts=2, wx=2, walk=[13, 14], fly=[], high=[18], wet=[], deco=[], boss=52, w=95),
+    dict(ts=1, wx=1, walk=[8, 9], fly=[], high=[12], wet=[], deco=[], boss=51, w=97),
+    dict(ts=2, wx=2, walk=[13, 14], fly=[], high=[18], wet=[], deco=[], boss=52, w=102),
     dict(ts=3, wx=0, walk=[19, 20], fly=[], high=[], wet=[24, 25, 26], deco=[27], boss=53, w=113),
 ]
 
@@ -153,26 +166,26 @@ def build(n):
 
 
 def arena(L, boss, W):
-    """Boss room behind the door; the exit appears at the restore point (last gem, col 62)."""
-    ammo = [FLAMEGUN, FUEL, TNT, GRENADE, FLAMEGUN, TNT, GRENADE, ENERGY, FLAMEGUN, FUEL,
-            TNT, GRENADE, ENERGY]
-    if boss in (50, 51):                         # flier: keep 3+ blocks clear around it
-        L.box(70, 71, A - 1, A)                  # 2-high pillars to fire from
-        L.box(84, 85, A - 1, A)
+    """Boss room behind the door, fought from its floor row; the exit appears at the restore
+    point (last gem, col 62). Each boss keeps its middle further above the player's feet than
+    its hit box reaches down, and within reach of the flames of TNT dropped under it."""
+    if boss == 50:                               # bee: middle 175 over any block, box 132 down
         L.set(77, 6, pe=boss)
-        spots = [(x, A) for x in (64, 65, 66, 67, 74, 75, 76, 78, 79, 80, 88, 89, 90)]
-    elif boss == 52:                             # spider: drops to x = 71*64 + 0/300/600/900
-        for x0, x1 in ((63, 64), (78, 78), (90, 91)):
-            L.box(x0, x1, A, A)
-        L.set(71, A - 5, pe=boss)                # rises to row A-8, falls <= 500 px
-        spots = [(x, A) for x in (65, 66, 67, 68, 72, 73, 74, 82, 83, 84, 86, 87, 88)]
-    else:                                        # three sea snakes in a basin
-        pool(L, 64, W - 5)
-        for x in (76, 90, 104):                  # swim x in [x*64-480, x*64+20]
-            L.set(x, G + 1, pe=boss)
-        spots = [(x, G + 2) for x in (67, 68, 69, 70, 71, 72, 82, 83, 84, 96, 97, 98, 99)]
-    for (x, y), c in zip(spots, ammo):
-        L.set(x, y, co=c)
+    elif boss == 51:                             # ice: bobs 640 +- 24 (box 128 down) and glides
+        L.set(79, 9, pe=boss)                    # within 512 of its cell's middle
+    elif boss == 52:                             # spider: drops to x = 71*64 + 0/300/600/900 on
+        L.box(61, W - 1, 10, 10)                 # a shelf, middle 105 over it (box 256 down)
+        L.set(71, 6, pe=boss)
+    else:                                        # three sea snakes in a basin over the floor
+        L.box(63, W - 1, 7, 11)
+        for x in range(64, W):
+            for y in range(7, 11):
+                L.fo[y][x], L.ba[y][x] = 0, SURFACE if y == 7 else WATER
+        for x in (76, 90, 104):                  # swim x in [x*64-480, x*64+20], y 710 (box
+            L.set(x, 10, pe=boss)                # 100 down)
+    for x0, items in SUPPLIES[boss]:             # caches the fight comes back to
+        for i, c in enumerate(items):
+            L.set(x0 + i, A, co=c)
 
 
 def block_data():
@@ -242,6 +255,8 @@ def check():
         assert set(co) <= open_ and (tx + 1, ty) in open_ and (tx + 1, ty) not in shut, n
         if boss:
             assert not exits and bosses == [w['boss']] * (3 if w['boss'] == 53 else 1), n
+            hp, tnt = BOSS_HP_TNT[w['boss']]
+            assert [L.co[A][x] for x in range(DOOR_X, N)].count(TNT) * tnt >= 2 * hp, n
         else:
             assert len(exits) == 1 and exits[0] in open_ and not bosses, n
     print('ok: 16 levels, %d + %d bytes each' % (LEVEL_BYTES, BLOCK_BYTES))
