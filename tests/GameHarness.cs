@@ -44,10 +44,9 @@ namespace AoS.Tests
         }
 
         private int frame;
-        private int drawEvery = 8;
 
-        /// <summary>Runs frames; only every 8th is drawn, as drawing under Xvfb is slow.</summary>
-        public void Frames(int count)
+        /// <summary>Runs frames; only every 8th (or drawEvery-th) is drawn, as drawing under Xvfb is slow.</summary>
+        public void Frames(int count, int drawEvery = 8)
         {
             for (int i = 0; i < count; i++)
             {
@@ -192,12 +191,11 @@ namespace AoS.Tests
         {
             Sprites particles = Get<Sprites>("Particle");
             bool collecting = false;
-            drawEvery = 64;
             for (int f = 0; f < limit; f++)
             {
                 everyFrame?.Invoke();
                 float? cell = Nearest(item => (item >> 24 & 255) == type - 200, 1, 17);
-                if (cell == null) { drawEvery = 8; Hold(); return; }
+                if (cell == null) { Hold(); return; }
                 Peeps.A_Peep boss = Peeps.Data.Where(p => p.IsActive && p.Type == type).OrderBy(p => Math.Abs(p.Coords.X - Player.Coords.X)).FirstOrDefault();
                 float target = boss != null ? boss.Coords.X : cell.Value;
                 bool live = particles.Data.Any(p => p.IsActive && p.Type == 10);
@@ -221,7 +219,7 @@ namespace AoS.Tests
                 }
                 else if (f % 20 != 0) held.Add(Keys.Space);
                 Hold(held.ToArray());
-                Frames(1);
+                Frames(1, 64);
             }
             Assert.Fail("the bosses " + type + " still live after " + limit + " frames; state " + State + ", energy " + Player.Lives_NRG);
         }
