@@ -274,14 +274,14 @@ namespace AoS
                 GameData.Editor_Text_Statement = "LEVEL SAVED";
                 // Level and block data are saved under names that carry the working level number,
                 // so that number has to be set with L first.
-                MapData.Save_LevelData("Level_" + PlayerData.Level);
-                MapData.Save_BlockData("BlockData_" + PlayerData.Level);
+                if (!MapData.Save_LevelData("Level_" + PlayerData.Level)) GameData.Editor_Text_Statement = "LEVEL NOT SAVED";
+                if (!MapData.Save_BlockData("BlockData_" + PlayerData.Level)) GameData.Editor_Text_Statement = "LEVEL NOT SAVED";
             }
             else if (Keys_Current.IsKeyDown(Keys.F1) && Keys_Current.IsKeyDown(Keys.LeftShift))
             {
                 GameData.Editor_Text_Statement = "LEVEL LOADED";
-                MapData.Load_LevelData("Level_" + PlayerData.Level);
-                MapData.Load_BlockData("BlockData_" + PlayerData.Level);
+                if (!MapData.Load_LevelData("Level_" + PlayerData.Level)) GameData.Editor_Text_Statement = "LEVEL NOT LOADED";
+                if (!MapData.Load_BlockData("BlockData_" + PlayerData.Level)) GameData.Editor_Text_Statement = "LEVEL NOT LOADED";
             }
             else if (Keys_Current.IsKeyDown(Keys.F7))
             {

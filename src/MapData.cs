@@ -101,9 +101,9 @@ namespace AoS
         {
             int x, y;
 
-            for (y = 0; y < 199; y++)
+            for (y = 0; y < MAP_BLOCK_MAX; y++)
             {
-                for (x = 0; x < 199; x++)
+                for (x = 0; x < MAP_BLOCK_MAX; x++)
                 {
                     Item[x, y] = ClearValue;
                 }
@@ -147,7 +147,7 @@ namespace AoS
             return true;
         }
 
-        public void Load_BlockData(string LevelName)
+        public bool Load_BlockData(string LevelName)
         {
             string Map; int x, y; int ReadValue;
             FileStream _FileStream;
@@ -159,8 +159,8 @@ namespace AoS
                 using (_BinaryReader = new BinaryReader(_FileStream))
                 {
                     ReadValue = 0;
-                    // Uses the same .map path as Load_LevelData, so it reads that file as Int32
-                    // data. Rows 0..298 are read and block type 299 is left unchanged.
+                    // Same folder and extension as Load_LevelData, but callers pass "BlockData_N":
+                    // its own file. Rows 0..298 are read and block type 299 is left unchanged.
                     for (y = 0; y < BLOCK_MAX_TYPE - 1; y++)
                     {
                         for (x = 0; x < MAP_BLOCK_SIZE; x++)
@@ -176,11 +176,13 @@ namespace AoS
             catch (Exception _Exception)
             {
                 string Err = _Exception.Message;
+                return false;
             }
 
+            return true;
         }
 
-        public void Save_LevelData(string LevelName)
+        public bool Save_LevelData(string LevelName)
         {
             string Map; int x, y; long WriteValue;
             FileStream _FileStream;
@@ -208,11 +210,13 @@ namespace AoS
             catch (Exception _Exception)
             {
                 string Err = _Exception.Message;
+                return false;
             }
 
+            return true;
         }
 
-        public void Save_BlockData(string LevelName)
+        public bool Save_BlockData(string LevelName)
         {
             string Map; int x, y; int WriteValue;
             FileStream _FileStream;
@@ -239,8 +243,10 @@ namespace AoS
             catch (Exception _Exception)
             {
                 string Err = _Exception.Message;
+                return false;
             }
 
+            return true;
         }
 
         /// <summary>
@@ -446,9 +452,8 @@ namespace AoS
             lower = (uint)value;
             upper = (uint)(value >> 32);
 
-            // Clears bits 16-23 and keeps 8-15. Adding Y << 8 on top of the old Sy only works when
-            // that byte is already zero, and an old switch byte is kept.
-            upper &= 0XFF00FFFF;
+            // Clears bits 8-23 (Sx and Sy) before adding the new ones; the switch byte is kept.
+            upper &= 0XFF0000FF;
             upper += (uint)SxSy.X << 16;
             upper += (uint)SxSy.Y << 8;
 

@@ -16,12 +16,13 @@ namespace AoS.Tests
         public void LevelAndBlockDataSaveThenLoadThroughTheLevelFolder()
         {
             MapData saved = new MapData();
-            saved.Item[5, 7] = 3L | 49L << 8 | 1L << 16 | 2L << 24 | 4L << 32 | 9L << 40 | 11L << 48;
+            saved.Item[5, 7] = 3L | 49L << 8 | 1L << 16 | 2L << 24 | 4L << 32 | 6L << 40 | 2L << 48;
+            saved.SetBlock_SxSy(new Vector2(5 * 64, 7 * 64), new Vector2(11, 9));   // the editor placing again
             saved.Item[198, 198] = 89;
             saved.BlockData[34, 10] = 54;
             saved.BlockData[298, 63] = 64;
-            saved.Save_LevelData("Level_SaveLoadTest");
-            saved.Save_BlockData("BlockData_SaveLoadTest");
+            Assert.True(saved.Save_LevelData("Level_SaveLoadTest"));
+            Assert.True(saved.Save_BlockData("BlockData_SaveLoadTest"));
             try
             {
                 Assert.Equal(199 * 199 * 8, new FileInfo(Path.Combine("Content", "LevelData", "Level_SaveLoadTest.map")).Length);
@@ -42,6 +43,20 @@ namespace AoS.Tests
             {
                 File.Delete(Path.Combine("Content", "LevelData", "Level_SaveLoadTest.map"));
                 File.Delete(Path.Combine("Content", "LevelData", "BlockData_SaveLoadTest.map"));
+            }
+
+            // started where there is no level folder: the save says it failed
+            string elsewhere = Directory.CreateTempSubdirectory().FullName;
+            System.Environment.CurrentDirectory = elsewhere;
+            try
+            {
+                Assert.False(saved.Save_LevelData("Level_SaveLoadTest"));
+                Assert.False(saved.Save_BlockData("BlockData_SaveLoadTest"));
+            }
+            finally
+            {
+                System.Environment.CurrentDirectory = System.AppContext.BaseDirectory;
+                Directory.Delete(elsewhere);
             }
         }
 
