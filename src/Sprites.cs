@@ -167,10 +167,8 @@ namespace AoS
 
                     if (Type == 1)//Card
                     {
-                        // Returns from the whole draw loop, not just this sprite: an active Type 1
-                        // sprite with Image 0 stops every later slot from being drawn this frame,
-                        // and the batch is still closed after the loop.
-                        if (Image == 0) { break; }
+                        // Image 0 is an empty card: this sprite is skipped, later slots still draw.
+                        if (Image == 0) { continue; }
                         Image -= 1;
                         if (Image == 50) { Col = new Color(Col.R, Col.G, Col.B, (byte)128); }
                     }
@@ -502,8 +500,7 @@ namespace AoS
                         StartCoord = new Vector2(0, SIZE_Y/2);
                         // A negative CountUp plays a flip: from -600 to -575 it rotates 0 to 180
                         // degrees, it holds at 180, then from -25 it rotates back toward 0.
-                        // CountUp of exactly -25 matches none of the ranges and keeps the Rot it
-                        // already had.
+                        // CountUp of exactly -25 falls in the last range, at 180.
                         if (Data[a].CountUp < 0)
                         {
                             NOROT = false;
@@ -518,7 +515,7 @@ namespace AoS
                             {
                                 Rot = 180;
                             }
-                            if (Data[a].CountUp > -25 && Data[a].CountUp < 0)
+                            if (Data[a].CountUp >= -25 && Data[a].CountUp < 0)
                             {
                                 Rot = 180-(25+Data[a].CountUp) / 25f * 180;
                             }
@@ -759,7 +756,7 @@ namespace AoS
                             // This second assignment is the one that takes effect.
                             SIZE_X = 20 + (Data[a].CountDown / 2);
                             SIZE_Y = SIZE_X;
-                            Rot = MathHelper.ToRadians(Data[a].CountUp * 20);
+                            Rot = Data[a].CountUp * 20;
                             Center = new Vector2(SIZE_X / 2, SIZE_Y / 2);
                             // This later value is the one used as the rotation origin.
                             Center = new Vector2(32, 32);
@@ -936,7 +933,7 @@ namespace AoS
                             SIZE_Y = SIZE_X;
                             ImgOff = 0;
                             SourceRect = new Rectangle((ImgOff & 15) * 64+5, ImgOff / 16 * 64+5, 64 -10, 64 -10);
-                            Rot = MathHelper.ToRadians(Data[a].CountUp * 4);
+                            Rot = Data[a].CountUp * 4;
                         }
                         if (Image == 6)
                         {

@@ -1,5 +1,7 @@
 using System.IO;
+using System.Linq;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -208,6 +210,30 @@ namespace AoS.Tests
                 h.Frames(45);
                 h.Press(Keys.Space);
                 Assert.Equal(10, h.State);
+            }
+        }
+
+        [Fact]
+        public void AnEmptyCardIsSkippedAndTheSpritesAfterItStillDraw()
+        {
+            using (GameHarness h = new GameHarness())
+            {
+                GraphicsDevice device = h.Game.GraphicsDevice;
+                Texture2D white = new Texture2D(device, 64, 64);
+                white.SetData(Enumerable.Repeat(Color.White, 64 * 64).ToArray());
+                Sprites sprites = new Sprites(2);
+                sprites.Add(1, 0, new Vector2(100, 100), Vector2.Zero, Vector2.Zero, 1f, 0, -1);   // a card with no image
+                sprites.Add(2, 1, new Vector2(300, 300), Vector2.Zero, Vector2.Zero, 1f, 0, -1);   // a coin
+
+                RenderTarget2D target = new RenderTarget2D(device, 640, 480);
+                device.SetRenderTarget(target);
+                device.Clear(Color.Transparent);
+                sprites.Draw(new SpriteBatch(device), Enumerable.Repeat(white, 4).ToArray(), Vector2.Zero, SpriteBlendMode.AlphaBlend);
+                device.SetRenderTarget(null);
+                Color[] pixels = new Color[640 * 480];
+                target.GetData(pixels);
+                Assert.Equal(Color.White, pixels[270 * 640 + 300]);   // inside the coin
+                Assert.Equal(Color.Transparent, pixels[70 * 640 + 100]);   // nothing where the card is
             }
         }
     }
