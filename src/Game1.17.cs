@@ -52,14 +52,14 @@ namespace AoS
                     if (Mouse_Current.X >= DRect1.X && Mouse_Current.X < DRect1.X + DRect1.Width)
                     {
                         // The accepted band runs 40 pixels past the bottom of the preview so a
-                        // column can be dragged down to zero height; there bH works out to 64 or a
-                        // little more.
+                        // column can be dragged down to zero height; there bH is held at 64.
                         if (Mouse_Current.Y >= (720 - TSize) / 2 &&
                             Mouse_Current.Y <= (720 - TSize) / 2 + TSize + 40)
                         {
                             // Screen Y is converted back to the 0..64 height scale; e.g. a click
                             // 256 pixels below the top of the preview gives 256*64/512 = 32.
                             bH = (Mouse_Current.Y - (720 - TSize) / 2) * 64 / TSize;
+                            if (bH > 64) bH = 64;
                             // The column is taken from the mouse X, not from bX; since the X test
                             // above keeps the mouse within this bar, the two match.
                             bY = (Mouse_Current.X - (1280 - TSize) / 2) / (TSize / 64);
@@ -147,8 +147,8 @@ namespace AoS
             int Score = this.PlayerData.Score;
             string s = Score + "";
 
-            // Pads to eight digits; e.g. 4521 gives "0000" + "4521". A score of 10,000,000 or
-            // more, or any score that does not fit, shows as "00000000".
+            // Pads to eight digits; e.g. 4521 gives "0000" + "4521". A score of 100,000,000 or
+            // more, which does not fit, shows as "00000000".
             if (PlayerData.Score < 10) return "0000000" + s;
             if (PlayerData.Score < 100) return "000000" + s;
             if (PlayerData.Score < 1000) return "00000" + s;
@@ -156,6 +156,7 @@ namespace AoS
             if (PlayerData.Score < 100000) return "000" + s;
             if (PlayerData.Score < 1000000) return "00" + s;
             if (PlayerData.Score < 10000000) return "0" + s;
+            if (PlayerData.Score < 100000000) return s;
             return "00000000";
         }
 
@@ -170,6 +171,7 @@ namespace AoS
             if (Score_Val < 100000) return "000" + s;
             if (Score_Val < 1000000) return "00" + s;
             if (Score_Val < 10000000) return "0" + s;
+            if (Score_Val < 100000000) return s;
             return "00000000";
         }
 
@@ -473,9 +475,10 @@ namespace AoS
                 Dir = AngleDegrees - GLOBAL_COUNTER1*3;
                 RadiusV.X = (float) Math.Sin(MathHelper.ToRadians(Dir));
                 RadiusV.Y = (float) Math.Cos(MathHelper.ToRadians(Dir));
-                RadiusV = RadiusV*(AngleDegrees/10);
-                // Each particle's velocity points back toward the centre.
+                // Each particle's velocity points back toward the centre; taken from the unit
+                // vector, as the radius is zero for the first angles.
                 DirectionV = Vector2.Normalize(RadiusV)*-1;
+                RadiusV = RadiusV*(AngleDegrees/10);
                 Particle.Add(50, 5, CenterV + RadiusV, new Vector2(0, 2.5f), DirectionV*55, 1.0f, 0, 3);
             }
         }

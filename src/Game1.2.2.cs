@@ -116,19 +116,25 @@ namespace AoS
             // read save-game data
             player_slot = this.PlayerData.PlayerIndex;
 
-            // If Deserialize throws, the stream and the container are never closed.
+            // If Deserialize throws, the stream and the container are still closed.
             FileStream FS_Game = File.Open(filename, FileMode.Open, FileAccess.Read);
             XmlSerializer XmlSz_GameData = new XmlSerializer(typeof(Player));
-            //
-            // convert XML to Player Data
-            PlayerData = (Player)XmlSz_GameData.Deserialize(FS_Game);
-            //
-            // close FS_Game
-            (FS_Game).Close();
+            try
+            {
+                //
+                // convert XML to Player Data
+                PlayerData = (Player)XmlSz_GameData.Deserialize(FS_Game);
+            }
+            finally
+            {
+                //
+                // close FS_Game
+                (FS_Game).Close();
 
-            // Dispose the container, to commit changes made to save game
-            // data to the storage device.
-            container.Dispose();
+                // Dispose the container, to commit changes made to save game
+                // data to the storage device.
+                container.Dispose();
+            }
 
             // Puts the live controller slot back, so input keeps reading the pad in use rather
             // than the slot stored in the file.
@@ -176,16 +182,23 @@ namespace AoS
             FileStream FS_HighScores = File.Open(filename, FileMode.Open, FileAccess.Read);
             // The file is read into a temporary table first, then copied into the existing chart.
             XmlSerializer XmlSz_HighScoreChart = new XmlSerializer(typeof(HighScoresTable));
-            //
-            // convert XML to High Score Data
-            HighScoresTable TmpHighScoresTable = (HighScoresTable)XmlSz_HighScoreChart.Deserialize(FS_HighScores);
-            //
-            // close FS_HighScores
-            (FS_HighScores).Close();
+            HighScoresTable TmpHighScoresTable;
+            try
+            {
+                //
+                // convert XML to High Score Data
+                TmpHighScoresTable = (HighScoresTable)XmlSz_HighScoreChart.Deserialize(FS_HighScores);
+            }
+            finally
+            {
+                //
+                // close FS_HighScores
+                (FS_HighScores).Close();
 
-            // Dispose the container, to commit changes made to save game
-            // data to the storage device.
-            container.Dispose();
+                // Dispose the container, to commit changes made to save game
+                // data to the storage device.
+                container.Dispose();
+            }
 
             // copy over
             for (int i = 0; i <= 8; i++)

@@ -182,9 +182,8 @@ namespace AoS
 			PeepsData.Data[c].Coords = Coords;
 
 			int Real_Timer1;
-			// The frame index steps by 4 modulo 14, so it cycles 0, 4, 8, 12, 2, 6, 10 and only
-			// ever reaches even frames.
-			Real_Timer1 = (GLOBAL_COUNTER1 * 4) % 14;
+			// The frame index steps through the 14-frame strip, one frame every 4 ticks.
+			Real_Timer1 = (GLOBAL_COUNTER1 / 4) % 14;
 
 			PeepsData.Data[c].Image = Real_Timer1;
 

@@ -276,9 +276,9 @@ namespace AoS
         void Update_Character_JellyFish (int c)
         {
 
-          // A new Random is created each call, separate from GLOBAL_RANDOM, for the jellyfish
-          // drift.
-          Random    rnd = new Random();
+          // The jellyfish drift draws from GLOBAL_RANDOM, so jellyfish that hit a wall in the
+          // same tick each get their own.
+          Random    rnd = GLOBAL_RANDOM;
 
         Vector2         Find;
         Vector2         RestoreTo = new Vector2();
@@ -653,8 +653,8 @@ namespace AoS
 
     /// <summary>
     /// Scans the 50-slot cue pool for the first slot whose cue is disposed or stopped, stops it
-    /// immediately and returns its index. When every slot is busy it returns 0, so the cue in slot
-    /// 0 is replaced by the caller.
+    /// immediately (a disposed cue cannot be stopped) and returns its index. When every slot is
+    /// busy it returns 0, so the cue in slot 0 is replaced by the caller.
     /// </summary>
     int         FindFreeCue()
     {
@@ -666,6 +666,7 @@ namespace AoS
         if (Free_Sound_Cues[i].IsDisposed || Free_Sound_Cues[i].IsStopped)
         {
              Active_Cue = i;
+             if (!Free_Sound_Cues[Active_Cue].IsDisposed)
                              Free_Sound_Cues[Active_Cue].Stop (Microsoft.Xna.Framework.Audio.AudioStopOptions.Immediate);
              return Active_Cue;
         }
